@@ -79,7 +79,7 @@ public class ChangeStyle : InteractableWithCharacter
 		Vector3 vector = Camera.main.WorldToScreenPoint(this.characterToChangeStyle.transform.position);
 		// Kid types place the particles 200 screen pixels above the character's origin, all others
 		// 100.
-		if ((this.characterToChangeStyle.CharacterType & (CharacterType.Kid_Female | CharacterType.Kid_Male)) > CharacterType.Dog)
+		if ((this.characterToChangeStyle.CharacterType & (CharacterType.Kid_Female | CharacterType.Kid_Male)) > 0)
 		{
 			vector.y += 200f;
 		}

@@ -96,7 +96,7 @@ public class CharacterSelectionButton : MonoBehaviour {
         private set;
     }
 
-	public void Pop(float delay){
+	public void Pop(float delay = 0f){
 		// Killing first keeps an older pop or GoDown tween from fighting this one over Y.
 		if (popTweener != null)
 			popTweener.Kill ();

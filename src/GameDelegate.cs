@@ -20,6 +20,8 @@ public class GameDelegate : Singleton<GameDelegate>
     public void PlayGame()
     {
 		GameManager.instance.soundKit.PlayClip(SceneSound.instance.GenericButton, SoundKitChannel.SFX_CHANNEL);
+		GameManager.instance.SetGameState(GameState.Starting);
+		GameManager.instance.SetGameState(GameState.Intro);
     }
 
     public void OnGameStartedAfterIntroduction()

@@ -91,6 +91,8 @@ public class Introduction : MonoBehaviour {
 		dockSlider.ShowDockAfterIntroduction();
 		// Music is lowered from the 1 set in Start to 0.5.
 		SceneSound.instance.musicSource.DOFade(0.5f, 0.5f);
+		GameManager.instance.SetGameState(GameState.Playing);
+		GameDelegate.instance.OnGameStartedAfterIntroduction();
 	}
 
     /// <summary>

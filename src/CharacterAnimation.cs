@@ -1,0 +1,10 @@
+public enum CharacterAnimation
+{
+    IDLE,
+    WALK,
+    EATING,
+    SIT_DOWN,
+    ROCKER,
+    THANKYOU,
+    DRESS
+}

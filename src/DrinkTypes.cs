@@ -1,0 +1,12 @@
+public enum DrinkTypes
+{
+    Water,
+    Lemonade,
+    Tea,
+    Coffee,
+    JuiceApple,
+    JuicePear,
+    JuiceOrange,
+    JuiceStrawberry,
+    JuiceBanana
+}

@@ -1,0 +1,5 @@
+public interface IClusterEvents
+{
+    void OnInteractableCollected(Interactable interactable);
+    void OnInteractableReleased(Interactable interactable);
+}

@@ -1,0 +1,4 @@
+public interface IDisposeEvents
+{
+    void OnDispose();
+}

@@ -1,0 +1,5 @@
+public interface IReceiverStorableEvents
+{
+    void OnStoredInteractable(Interactable interactable);
+    void OnReleasedInteractable(Interactable interactable);
+}

@@ -1,0 +1,5 @@
+public interface IWearableEvents
+{
+    void OnWearing();
+    void OnReleaseFromWearing();
+}

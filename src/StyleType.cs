@@ -1,0 +1,7 @@
+public enum StyleType
+{
+    Haircut,
+    HairColor,
+    Beard,
+    SkinColor
+}
