@@ -19,9 +19,21 @@ namespace UnityEngine
     {
         internal Vector3 force;
 
-        public Vector3 velocity { get; set; }
+        Vector3 linearVelocity;
+        bool kinematic;
+
+        /// <summary>A kinematic body has no velocity of its own: it reads zero and writes are ignored.</summary>
+        public Vector3 velocity
+        {
+            get { return kinematic ? Vector3.zero : linearVelocity; }
+            set { if (!kinematic) linearVelocity = value; }
+        }
         public bool useGravity { get; set; } = true;
-        public bool isKinematic { get; set; }
+        public bool isKinematic
+        {
+            get { return kinematic; }
+            set { kinematic = value; if (value) linearVelocity = Vector3.zero; }
+        }
         public float mass { get; set; } = 1f;
 
         public void AddForce(Vector3 force) { this.force += force; }
