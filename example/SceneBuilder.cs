@@ -344,6 +344,20 @@ public class SceneBuilder
     }
 
     /// <summary>
+    /// A cashier's place: an adults' seat with a CashRegister, its drawer "NAMEDrawer" and the
+    /// drawer's touch area "NAMEDrawerTouch".
+    /// </summary>
+    public CashRegister MakeCashRegister(string name, Transform parent, Vector3 localPosition)
+    {
+        CashRegister register = MakeSeat(name, parent, localPosition, CharacterType.Any_Adult).gameObject.AddComponent<CashRegister>();
+        register.cashRegisterDrawer = Make(name + "Drawer", register.transform, new Vector3(0f, 0.8f, -0.05f)).transform;
+        register.cashRegisterDrawerTouchDetector = Make<CashRegisterDrawer>(name + "DrawerTouch", register.cashRegisterDrawer);
+        register.cashRegisterDrawerTouchDetector.register = register;
+        Touch(register.cashRegisterDrawerTouchDetector.gameObject, 0.5f, 0.2f);
+        return register;
+    }
+
+    /// <summary>
     /// An Interactable as the prefabs hold it: a Rigidbody and the children SurfaceCollider,
     /// BetweenInteractablesCollider, BetweenInteractablesTrigger, View and TouchDetector (a 2D
     /// collider with InteractableDragAndDrop). The boxes stand on the object's origin.
@@ -512,7 +526,8 @@ public class SceneBuilder
         watched.Add(slide);
         dock.charactersGroup = Make("DockCharacters", slide).transform;
         dockSlider = Make<CharacterSelectionDockSlider>("DockHandle", slide);
-        Touch(dockSlider.gameObject, 0.8f, 0.5f);
+        // Start puts the handle's origin just below the screen's edge: its tab sticks up above it.
+        Touch(dockSlider.gameObject, 0.8f, 0.5f).offset = new Vector2(0f, 0.25f);
         dockSlider.selectionDock = dock;
         dockSlider.dockTransform = slide;
         dockSlider.dragger = Make("DockDragger", dockSlider.transform).transform;
@@ -525,12 +540,16 @@ public class SceneBuilder
         detector.dock = dock;
     }
 
-    GameObject DockArrow(string name, float delta)
+    /// <summary>
+    /// An arrow on the given side (-1 left, 1 right). A tap scrolls the row the other way, bringing
+    /// in the buttons hidden past that edge.
+    /// </summary>
+    GameObject DockArrow(string name, float side)
     {
-        CharacterSelectionArrowTouchDetector arrow = Make<CharacterSelectionArrowTouchDetector>(name, dock.charactersGroup.parent, new Vector3(delta * 2.4f, 0.3f, -0.2f));
+        CharacterSelectionArrowTouchDetector arrow = Make<CharacterSelectionArrowTouchDetector>(name, dock.charactersGroup.parent, new Vector3(side * 2.4f, 0.3f, -0.2f));
         Touch(arrow.gameObject, 0.4f, 0.4f);
         arrow.characterSelectionDock = dock;
-        arrow.delta = delta;
+        arrow.delta = -side;
         return arrow.gameObject;
     }
 

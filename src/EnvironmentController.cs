@@ -46,6 +46,8 @@ public class EnvironmentController : MonoBehaviour
 	{
 		if (GameManager.instance.gameState != GameState.Playing)
 			return;
+		// Only the first Playing starts the train; later ones (after each move) leave it running.
+		GameManager.instance.gameStateChanged -= OnGameStateChanged;
         
         // The first run starts mid-track at x 40 and covers 106 units in 22 s, about 4.8/s. That
         // is close to the regular 148 units in 30 s.
