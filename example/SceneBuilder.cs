@@ -398,7 +398,8 @@ public class SceneBuilder
 
     /// <summary>
     /// A character: an Interactable with its rig under View (the pivots CharacterLook looks up by
-    /// name: none for adults, K_ for kids), KidAnimations, CharacterLook, starting conditions, the
+    /// name: none for adults, K_ for kids), KidAnimations (a dog: DogAnimations, a tongue NAMETonge
+    /// and no mouth), CharacterLook, starting conditions, the
     /// touch detectors NAMELeftHand, NAMERightHand, NAMEHead, NAMEBody and the receivers
     /// NAMELeftArmReceiver, NAMERightArmReceiver, NAMEHeadReceiver, NAMEBodyReceiver.
     /// </summary>
@@ -457,11 +458,18 @@ public class SceneBuilder
         character.HeadReceiver = BodyReceiver(character, CharacterBodyPart.Head, "Head", head, 0.8f);
         character.BodyReceiver = BodyReceiver(character, CharacterBodyPart.WholeBody, "Body", body, 0.8f);
         interactable.gameObject.AddComponent<CharacterLook>();
-        KidAnimations animations = interactable.gameObject.AddComponent<KidAnimations>();
+        CharacterAnimationsBase animations = type == CharacterType.Dog ? interactable.gameObject.AddComponent<DogAnimations>() : interactable.gameObject.AddComponent<KidAnimations>();
         animations.EyesNormal = eyes.gameObject;
         animations.EyesSmile = Make(name + "EyesSmile", head);
         animations.EyesSurprise = Make(name + "EyesSurprise", head);
-        animations.Mouth = Make(name + "Mouth", head);
+        if (animations is DogAnimations dog)
+        {
+            dog.Tonge = Make(name + "Tonge", head);
+        }
+        else
+        {
+            animations.Mouth = Make(name + "Mouth", head);
+        }
         interactable.gameObject.AddComponent<CharacterStartingConditions>();
         return character;
     }
