@@ -358,6 +358,138 @@ public class SceneBuilder
     }
 
     /// <summary>
+    /// A shelf on the receiver layer with the given counts of book, small, medium and big places,
+    /// "NAMEki" for kind k and place i, in a row 0.4 apart; nothing stored at start.
+    /// </summary>
+    public ReceiverStorable MakeShelf(string name, Transform parent, Vector3 localPosition, params int[] places)
+    {
+        ReceiverStorable shelf = Make<ReceiverStorable>(name, parent, localPosition);
+        Receiver(shelf.gameObject, new Vector3(1.6f, 0.6f, 0.6f));
+        Transform[][] all = places.Select((count, k) => Enumerable.Range(0, count).Select(i => Make(name + k + i, shelf.transform, new Vector3(0.4f * i - 0.6f, 0.1f, 0f)).transform).ToArray()).ToArray();
+        shelf.destinationsBooks = all[0];
+        shelf.destinationsSmall = all[1];
+        shelf.destinationsMedium = all[2];
+        shelf.destinationsBig = all[3];
+        shelf.interactablesStoredOnStart = new InteractableStorable[0];
+        return shelf;
+    }
+
+    /// <summary>
+    /// A door that turns or slides "NAMEHinge"; the door's own object is its tap area, reached by a
+    /// UI Button wired to OnTap (a SlidingDoor takes the click itself), moved 1 to the left while
+    /// open. The detectors come on while it is open.
+    /// </summary>
+    public TDoor MakeDoor<TDoor>(string name, Transform parent, Vector3 localPosition, params GameObject[] detectors) where TDoor : Door
+    {
+        TDoor door = Make<TDoor>(name, parent, localPosition);
+        Touch(door.gameObject, 1.2f, 0.6f);
+        if (!(door is SlidingDoor))
+        {
+            door.gameObject.AddComponent<Button>().onClick.AddListener(door.OnTap);
+        }
+        door.DoorTransform = Make(name + "Hinge", parent, localPosition).transform;
+        door.DetectorsActivatedWhenOpened = detectors;
+        door.ColliderPositionClosed = localPosition;
+        door.ColliderPositionOpen = localPosition + Vector3.left;
+        door.ColliderScaleClosed = door.ColliderScaleOpen = Vector3.one;
+        return door;
+    }
+
+    /// <summary>
+    /// A stack on the receiver layer: members "NAME0".. in its group "NAMEGroup", a spawn point 1
+    /// in front and the touch area "NAMETouch" that hands a member out.
+    /// </summary>
+    public ReceiverCluster MakeStack(string name, Transform parent, Vector3 localPosition, int members, int maxMembers)
+    {
+        ReceiverCluster stack = Make<ReceiverCluster>(name, parent, localPosition);
+        Receiver(stack.gameObject, new Vector3(1.2f, 1f, 0.6f));
+        stack.ClusterGroup = Make(name + "Group", stack.transform).transform;
+        stack.SpawnPoint = Make(name + "Out", stack.transform, Vector3.back).transform;
+        stack.MaxClusterMembers = maxMembers;
+        stack.FirstMemberLocalPosition = new Vector3(-0.4f, 0f, 0f);
+        stack.SeparationBetweenMembersInX = 0.3f;
+        stack.ownerDoors = new Door[0];
+        for (int i = 0; i < members; i++)
+        {
+            MakeInteractable(name + i, stack.ClusterGroup, Vector3.zero, Vector3.one * 0.25f).gameObject.AddComponent<InteractableCluster>();
+        }
+        GameObject touch = Make(name + "Touch", stack.transform, new Vector3(0f, 0.5f, -0.4f));
+        Touch(touch, 1.2f, 1f);
+        touch.AddComponent<DragAndDropFromCluster>().Cluster = stack;
+        return stack;
+    }
+
+    /// <summary>
+    /// A bin on the receiver layer with its lid "NAMETop".
+    /// </summary>
+    public Trash MakeBin(string name, Transform parent, Vector3 localPosition, bool metal)
+    {
+        Trash bin = Make<Trash>(name, parent, localPosition);
+        Receiver(bin.gameObject, new Vector3(0.8f, 1f, 0.6f));
+        bin.binTop = Make(name + "Top", bin.transform, Vector3.up).transform;
+        bin.binTopOpenRotation = new Vector3(-80f, 0f, 0f);
+        bin.isMetalic = metal;
+        return bin;
+    }
+
+    /// <summary>
+    /// A vending machine "NAME": its view "NAMEView" with the bottles seen inside "NAMEShown0".. and
+    /// the falling bottle "NAMEFalling", and a stack of hidden bottles "NAMEBottles" whose touch area
+    /// "NAMEBottlesTouch" takes the tap that drops a bottle and the drag that takes it out.
+    /// </summary>
+    public VendingMachineReceiver MakeVendingMachine(string name, Transform parent, Vector3 localPosition, int bottles)
+    {
+        Transform machine = Make(name, parent, localPosition).transform;
+        Transform view = Make(name + "View", machine).transform;
+        ReceiverCluster stack = MakeStack(name + "Bottles", machine, Vector3.zero, bottles, bottles);
+        stack.HideMembers = true;
+        GameObject touch = stack.transform.Find(name + "BottlesTouch").gameObject;
+        touch.AddComponent<VendingMachineTap>().vendingView = view;
+        VendingMachineReceiver receiver = stack.gameObject.AddComponent<VendingMachineReceiver>();
+        receiver.clusterMembers = Enumerable.Range(0, bottles).Select(i => Make(name + "Shown" + i, view).transform).ToArray();
+        receiver.rotatedWaterBottle = Make(name + "Falling", view).transform;
+        receiver.dragAndDropTouchDetector = touch.GetComponent<DragAndDropFromCluster>();
+        return receiver;
+    }
+
+    /// <summary>
+    /// A bag "NAME" that belongs to a stack: an Interactable with its mouth "NAMEMouth" (the
+    /// ReceiverCollector, on the receiver layer), its views "NAMEEmpty" and "NAMEFull", and a UI
+    /// Button on its touch area wired to OnTapOnBag.
+    /// </summary>
+    public ReceiverCollector MakeBag(string name, Transform parent, Vector3 localPosition, int slots, ReceiverCluster stack)
+    {
+        Interactable bag = MakeInteractable(name, parent, localPosition, new Vector3(0.4f, 0.4f, 0.3f));
+        bag.gameObject.AddComponent<InteractableCluster>().ParentCluster = stack;
+        ReceiverCollector mouth = Make<ReceiverCollector>(name + "Mouth", bag.transform);
+        Receiver(mouth.gameObject, new Vector3(0.8f, 0.8f, 0.6f));
+        mouth.numCollectablesAllowed = slots;
+        mouth.emptyView = Make(name + "Empty", bag.transform.Find("View"));
+        mouth.fullView = Make(name + "Full", bag.transform.Find("View"));
+        TouchTarget(bag.gameObject).AddComponent<Button>().onClick.AddListener(mouth.OnTapOnBag);
+        return mouth;
+    }
+
+    /// <summary>
+    /// The litter "NAME0".. of a room (disposable, never respawning, in its Interactables group) and
+    /// its dispatcher "NAME" with the spawn points "NAMESpot0"..
+    /// </summary>
+    public LocationGarbageDispatcher MakeLitter(string name, RoomController room, int litter, params Vector3[] spawnPoints)
+    {
+        Interactable[] items = Enumerable.Range(0, litter).Select(i => MakeInteractable(name + i, room.transform.Find("Interactables"), Vector3.zero, Vector3.one * 0.3f)).ToArray();
+        LocationGarbageDispatcher dispatcher = Make<LocationGarbageDispatcher>(name, room.transform);
+        dispatcher.location = room;
+        dispatcher.garbageObjects = items;
+        dispatcher.spawnPoints = spawnPoints.Select((at, i) => Make(name + "Spot" + i, room.transform, at).transform).ToArray();
+        foreach (Interactable item in items)
+        {
+            item.gameObject.AddComponent<InteractableDisposable>().RespawnAfterDispose = false;
+            item.gameObject.AddComponent<Garbage>().locationGarbageDispatcher = dispatcher;
+        }
+        return dispatcher;
+    }
+
+    /// <summary>
     /// An Interactable as the prefabs hold it: a Rigidbody and the children SurfaceCollider,
     /// BetweenInteractablesCollider, BetweenInteractablesTrigger, View and TouchDetector (a 2D
     /// collider with InteractableDragAndDrop). The boxes stand on the object's origin.
