@@ -53,9 +53,7 @@ public class StartTests
         Transform room = scene.outdoorRooms[3].transform;
         Interactable can = scene.MakeInteractable("Can", room, new Vector3(3f, 0f, 2f), new Vector3(0.3f, 0.4f, 0.3f));
         can.gameObject.AddComponent<InteractableDisposable>();
-        Trash trash = scene.Make<Trash>("Bin", room, new Vector3(1.5f, 0f, 3f));
-        SceneBuilder.Receiver(trash.gameObject, new Vector3(1f, 1f, 1f));
-        trash.binTop = scene.Make("BinTop", trash.transform, new Vector3(0f, 1f, 0f)).transform;
+        Trash trash = scene.MakeBin("Bin", room, new Vector3(1.5f, 0f, 3f), false);
         scene.Load();
         Host.Tap(SceneBuilder.Find("Play"));
         Host.Wait(6.5f);
