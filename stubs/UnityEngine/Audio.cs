@@ -43,7 +43,6 @@ namespace UnityEngine
         }
 
         public void Stop() { playing = false; }
-        public void Pause() { playing = false; }
 
         internal override void OnEngineDisable() { playing = false; }
     }

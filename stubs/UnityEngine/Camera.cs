@@ -9,9 +9,8 @@ namespace UnityEngine
     /// </summary>
     public sealed class Camera : Behaviour
     {
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
+        public float fieldOfView { get; } = 60f;
+        public float nearClipPlane { get; } = 0.3f;
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         /// <summary>The first enabled camera, active in the scene, tagged "MainCamera".</summary>

@@ -37,70 +37,27 @@ namespace UnityEngine.EventSystems
         void OnEndDrag(PointerEventData eventData);
     }
 
-    /// <summary>The scene's event system; only a marker here (the Host delivers the touches).</summary>
-    public class EventSystem : MonoBehaviour
-    {
-        public static EventSystem current { get; set; }
-        public int pixelDragThreshold = 10;
-    }
-
     /// <summary>Base of the data sent with an event.</summary>
     public class BaseEventData
     {
-        public BaseEventData()
-        {
-        }
-
-        public BaseEventData(EventSystem eventSystem)
-        {
-        }
-
     }
 
-    /// <summary>What a raycast of the input found: the object and the world point under the pointer.</summary>
+    /// <summary>What a raycast of the input found: the world point under the pointer.</summary>
     public struct RaycastResult
     {
-        public GameObject gameObject;
         public Vector3 worldPosition;
-        public Vector3 worldNormal;
-        public Vector2 screenPosition;
-        public float distance;
-
     }
 
     /// <summary>One touch: positions in screen pixels and the objects that handle it.</summary>
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton
-        {
-            Left = 0,
-            Right = 1,
-            Middle = 2,
-        }
-
-        public PointerEventData()
-        {
-        }
-
-        public PointerEventData(EventSystem eventSystem)
-        {
-        }
-
-        public int pointerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
         public bool dragging { get; set; }
         public bool eligibleForClick { get; set; }
-        public int clickCount { get; set; }
-        public float clickTime { get; set; }
-        public bool useDragThreshold { get; set; } = true;
-        public InputButton button { get; set; }
-        public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
-        public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
         public RaycastResult pointerPressRaycast { get; set; }
     }
 

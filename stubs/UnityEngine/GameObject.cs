@@ -15,10 +15,6 @@ namespace UnityEngine
         internal bool dying;
         Transform ownTransform;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, null)
         {
         }

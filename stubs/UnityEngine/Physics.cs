@@ -4,11 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>Only a name here: the floor's friction is fixed.</summary>
+    /// <summary>Only a reference here: the floor's friction is fixed.</summary>
     public sealed class PhysicMaterial : Object
     {
-        public PhysicMaterial() { name = "PhysicMaterial"; }
-        public PhysicMaterial(string name) { this.name = name; }
     }
 
     /// <summary>
@@ -34,7 +32,7 @@ namespace UnityEngine
             get { return kinematic; }
             set { kinematic = value; if (value) linearVelocity = Vector3.zero; }
         }
-        public float mass { get; set; } = 1f;
+        public float mass { get; } = 1f;
 
         public void AddForce(Vector3 force) { this.force += force; }
     }
@@ -47,7 +45,6 @@ namespace UnityEngine
 
         public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
 
-        public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
         public Vector3 min { get { return center - extents; } }
         public Vector3 max { get { return center + extents; } }
     }
@@ -112,7 +109,7 @@ namespace UnityEngine
     /// <summary>A 2D box in the object's local XY plane.</summary>
     public sealed class BoxCollider2D : Collider2D
     {
-        public Vector2 size { get; set; } = Vector2.one;
+        public Vector2 size { get; set; }
     }
 
     /// <summary>A ray; the direction is kept normalized.</summary>
@@ -129,18 +126,14 @@ namespace UnityEngine
         public Vector3 origin { get; set; }
         public Vector3 direction { get { return dir; } set { dir = value.normalized; } }
         public Vector3 GetPoint(float distance) { return origin + dir * distance; }
-        public override string ToString() { return "Origin: " + origin + ", Dir: " + dir; }
     }
 
     /// <summary>One raycast hit; the default value has a null collider.</summary>
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
     /// <summary>
@@ -168,8 +161,8 @@ namespace UnityEngine
             {
                 if (!(c is BoxCollider) || (layerMask & (1 << c.gameObject.layer)) == 0)
                     continue;
-                if (IntersectBox(ray, c, out float distance, out Vector3 normal) && distance <= maxDistance)
-                    hits.Add(new RaycastHit { collider = c, distance = distance, point = ray.GetPoint(distance), normal = normal });
+                if (IntersectBox(ray, c, out float distance) && distance <= maxDistance)
+                    hits.Add(new RaycastHit { collider = c, distance = distance, point = ray.GetPoint(distance) });
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             int count = Math.Min(hits.Count, results.Length);
@@ -195,10 +188,9 @@ namespace UnityEngine
         }
 
         /// <summary>Slab test in the box's local space (the affine map keeps the ray parameter).</summary>
-        static bool IntersectBox(Ray ray, Collider c, out float distance, out Vector3 normal)
+        static bool IntersectBox(Ray ray, Collider c, out float distance)
         {
             distance = 0f;
-            normal = Vector3.zero;
             Transform t = c.transform;
             Vector3 o = t.InverseTransformPoint(ray.origin) - c.BoxCenter;
             Vector3 d = t.InverseTransformPoint(ray.origin + ray.direction) - c.BoxCenter - o;
@@ -228,9 +220,6 @@ namespace UnityEngine
             if (tMin < 0 || axis < 0)
                 return false;
             distance = (float)tMin;
-            Vector3 n = Vector3.zero;
-            n[axis] = d[axis] > 0 ? -1f : 1f;
-            normal = t.TransformDirection(n);
             return true;
         }
 

@@ -60,17 +60,11 @@ namespace UnityEngine
             if (pointer != null)
                 Release();
             Vector2 screen = target != null ? ScreenPoint(target) : Vector2.zero;
-            pointer = new PointerEventData { position = screen, pressPosition = screen, eligibleForClick = true, clickTime = Time.time, clickCount = 1 };
+            pointer = new PointerEventData { position = screen, pressPosition = screen, eligibleForClick = true };
             over = Hittable(target) ? target : null;
             if (over == null)
                 return;
-            var hit = new RaycastResult { gameObject = over, worldPosition = PressPoint(over, screen), screenPosition = screen };
-            if (Camera.main != null)
-                hit.distance = Vector3.Distance(Camera.main.transform.position, hit.worldPosition);
-            pointer.pointerCurrentRaycast = hit;
-            pointer.pointerPressRaycast = hit;
-            pointer.pointerEnter = over;
-            pointer.rawPointerPress = over;
+            pointer.pointerPressRaycast = new RaycastResult { worldPosition = PressPoint(over, screen) };
             GameObject pressed = ExecuteEvents.ExecuteHierarchy(over, pointer, ExecuteEvents.pointerDownHandler);
             if (pressed == null)
                 pressed = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
@@ -119,7 +113,6 @@ namespace UnityEngine
                 ExecuteEvents.Execute(pointer.pointerPress, pointer, ExecuteEvents.pointerUpHandler);
                 pointer.eligibleForClick = false;
                 pointer.pointerPress = null;
-                pointer.rawPointerPress = null;
             }
             ExecuteEvents.Execute(pointer.pointerDrag, pointer, ExecuteEvents.dragHandler);
         }
@@ -152,7 +145,6 @@ namespace UnityEngine
                 clicked = ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerClickHandler);
             data.eligibleForClick = false;
             data.pointerPress = null;
-            data.rawPointerPress = null;
             if (data.pointerDrag != null && data.dragging)
                 ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
             data.dragging = false;

@@ -36,7 +36,7 @@ namespace UnityEngine
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
         public Quaternion localRotation { get { return localRot; } set { localRot = value.normalized; } }
         public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } }
 
         public Vector3 position
         {
@@ -50,7 +50,7 @@ namespace UnityEngine
             set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 
         /// <summary>World scale, ignoring rotation (an approximation, as in Unity).</summary>
         public Vector3 lossyScale
@@ -59,8 +59,6 @@ namespace UnityEngine
         }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -74,14 +72,10 @@ namespace UnityEngine
             return InverseScale(Quaternion.Inverse(localRot) * (inParent - localPos), localScl);
         }
 
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-
         static Vector3 InverseScale(Vector3 v, Vector3 s)
         {
             return new Vector3(s.x != 0f ? v.x / s.x : 0f, s.y != 0f ? v.y / s.y : 0f, s.z != 0f ? v.z / s.z : 0f);
         }
-
-        public void Rotate(Vector3 eulers) { localRotation = localRot * Quaternion.Euler(eulers); }
 
         public Transform parent
         {
@@ -126,9 +120,7 @@ namespace UnityEngine
 
         List<Transform> Siblings { get { return parentTransform != null ? parentTransform.children : Host.roots; } }
 
-        public int GetSiblingIndex() { return Siblings.IndexOf(this); }
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(Siblings.Count - 1); }
 
         public void SetSiblingIndex(int index)
         {

@@ -12,8 +12,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke()
         {
@@ -33,7 +31,7 @@ namespace UnityEngine.UI
 
     /// <summary>
     /// A UI button: a click (a tap reaching it through the EventSystem) invokes onClick while it is
-    /// active, enabled and interactable.
+    /// active and enabled.
     /// </summary>
     public class Button : MonoBehaviour, IPointerClickHandler
     {
@@ -42,12 +40,11 @@ namespace UnityEngine.UI
         {
         }
 
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-        public bool interactable { get; set; } = true;
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left && isActiveAndEnabled && interactable)
+            if (isActiveAndEnabled)
                 onClick.Invoke();
         }
     }
