@@ -32,7 +32,7 @@ namespace DG.Tweening
             return new Sequence(null, 0);
         }
 
-        /// <summary>Kills the live tweens of a target (completing them first if asked); returns how many.</summary>
+        /// <summary>Kills the live tweens of a target without completing them (complete = true is not supported); returns how many.</summary>
         public static int Kill(object targetOrId, bool complete = false)
         {
             List<Tween> found = Find(targetOrId);
@@ -48,8 +48,13 @@ namespace DG.Tweening
 
         static List<Tween> Find(object target)
         {
-            List<Tween> found = tweens.FindAll(t => Live(t) && target != null && ReferenceEquals(t.target, target));
-            found.AddRange(added.FindAll(t => Live(t) && target != null && ReferenceEquals(t.target, target)));
+            var found = new List<Tween>();
+            if (target != null)
+            {
+                System.Predicate<Tween> match = t => Live(t) && ReferenceEquals(t.target, target);
+                found.AddRange(tweens.FindAll(match));
+                found.AddRange(added.FindAll(match));
+            }
             return found;
         }
 

@@ -47,7 +47,7 @@ namespace DG.Tweening
         internal Func<Action<float>> startup;
 
         Action<float> apply;
-        bool started, completing;
+        bool started;
         float waited, position;
         int completedLoops;
 
@@ -79,26 +79,14 @@ namespace DG.Tweening
         }
 
         /// <summary>
-        /// Stops the tween; with complete, it first jumps to its end as if played out (a kill from
-        /// its own callbacks meanwhile is ignored).
+        /// Stops the tween without completing it. Completing on kill (DOTween's Kill(true)) is not
+        /// stood in for: no script asks for it, so it fails loudly rather than differ quietly.
         /// </summary>
         internal void Stop(bool complete)
         {
-            if (completing)
+            if (complete)
             {
-                return;
-            }
-            if (complete && active && (loops >= 0 || duration <= 0))
-            {
-                completing = true;
-                if (!started)
-                {
-                    Start();
-                }
-                if (active)
-                {
-                    Advance(float.PositiveInfinity);
-                }
+                throw new NotSupportedException("Kill with complete = true is not supported by this DOTween stand-in.");
             }
             active = false;
         }

@@ -85,8 +85,7 @@ namespace DG.Tweening
     /// <summary>Control of a made tween.</summary>
     public static class TweenExtensions
     {
-        /// <summary>Stops the tween without completing it; with complete, it first plays to its end
-        /// (values, callbacks, OnComplete), unless it loops for ever.</summary>
+        /// <summary>Stops the tween without completing it (complete = true is not supported).</summary>
         public static void Kill(this Tween t, bool complete = false)
         {
             t?.Stop(complete);

@@ -198,7 +198,8 @@ namespace UnityEngine
         {
             if (!(c is MonoBehaviour m))
             {
-                c.OnEngineDisable();
+                if (disabling)
+                    c.OnEngineDisable();
                 return;
             }
             if (disabling)
@@ -322,10 +323,15 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// By index, without a copy: scripts made meanwhile are appended and not started yet, so they
+        /// are skipped as a copy would skip them; nothing leaves the list before the end of the frame.
+        /// </summary>
         static void RunMessage(string message)
         {
-            foreach (MonoBehaviour m in scripts.ToArray())
+            for (int i = 0; i < scripts.Count; i++)
             {
+                MonoBehaviour m = scripts[i];
                 if (m.started && !m.destroyed && m.enableSent && m.isActiveAndEnabled)
                     Send(m, message);
             }

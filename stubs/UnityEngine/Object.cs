@@ -1,6 +1,5 @@
 // Part of the plain stand-in of the Unity engine (a host program, not rebuilt): Object and the inspector attributes.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -43,30 +42,19 @@ namespace UnityEngine
         /// <summary>The first component of type T on an active object of the scene (enabled or not).</summary>
         public static T FindObjectOfType<T>()
         {
-            T[] found = FindObjectsOfType<T>(true);
-            return found.Length > 0 ? found[0] : default;
-        }
-
-        static T[] FindObjectsOfType<T>(bool firstOnly)
-        {
-            var found = new List<T>();
             foreach (GameObject go in Host.objects)
             {
                 if (!go.activeInHierarchy)
                     continue;
                 if (go is T self)
-                    found.Add(self);
+                    return self;
                 foreach (Component c in go.components)
                 {
-                    if (c is T t && !c.destroyed)
-                    {
-                        found.Add(t);
-                        if (firstOnly)
-                            return found.ToArray();
-                    }
+                    if (c is T found && !c.destroyed)
+                        return found;
                 }
             }
-            return found.ToArray();
+            return default;
         }
 
         public static bool operator ==(Object a, Object b)
