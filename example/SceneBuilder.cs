@@ -24,7 +24,8 @@ public class SceneBuilder
     /// <summary>
     /// The root objects, in build order, as Load passes them to Host.Load.
     /// </summary>
-    public readonly List<GameObject> roots = new List<GameObject>();
+    readonly List<GameObject> roots = new List<GameObject>();
+    bool loaded;
 
     /// <summary>
     /// Objects whose moves the host reports: camera, characters, interactables, doors, pedestrians,
@@ -58,7 +59,7 @@ public class SceneBuilder
 
     /// <summary>
     /// Resets the host, builds the start scene and, unless load is false, loads it. A test that adds
-    /// objects of its own builds with load false, adds them, then calls Load.
+    /// objects of its own builds with load false, adds them, then calls Load (or Play).
     /// </summary>
     public static SceneBuilder BuildStart(bool load = true)
     {
@@ -72,14 +73,27 @@ public class SceneBuilder
         return builder;
     }
 
+    /// <summary>
+    /// Passes the roots to Host.Load, once.
+    /// </summary>
     public void Load()
     {
-        Host.Load(roots.ToArray());
+        if (!loaded)
+        {
+            loaded = true;
+            Host.Load(roots.ToArray());
+        }
     }
 
-    public RoomController Room(int number, int depth)
+    /// <summary>
+    /// Loads the scene if it is not yet, taps Play and waits 6.5 s: the intro (6 s) is over, the
+    /// game Playing.
+    /// </summary>
+    public void Play()
     {
-        return depth == 0 ? outdoorRooms[number] : indoorRooms[number];
+        Load();
+        Host.Tap(play.gameObject);
+        Host.Wait(6.5f);
     }
 
     /// <summary>
@@ -297,7 +311,7 @@ public class SceneBuilder
     /// <summary>
     /// The layer an outfit covers: the dress the whole body, shirt and sweater the top.
     /// </summary>
-    public static CharacterBodyPart Layer(OutfitType type)
+    static CharacterBodyPart Layer(OutfitType type)
     {
         return type == OutfitType.Dress ? CharacterBodyPart.WholeBody
             : type == OutfitType.Shirt || type == OutfitType.Sweater ? CharacterBodyPart.BodyTop : CharacterBodyPart.BodyBottom;

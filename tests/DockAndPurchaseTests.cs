@@ -20,10 +20,7 @@ public class DockAndPurchaseTests
     {
         b = SceneBuilder.BuildStart(false);
         add?.Invoke(b);
-        b.Load();
-        Host.Step();
-        Host.Tap(b.play.gameObject);
-        Host.Wait(7f);
+        b.Play();
         Assert.Equal(GameState.Playing, b.gameManager.gameState);
     }
 

@@ -20,14 +20,6 @@ public class DressSalonSeatTests
     static Outfit Pool(OutfitType type) => SceneController.instance.clothesPool.GetOutfit(type);
     static string Pose(Component c) => c.GetComponentInChildren<Animator>().currentState;
 
-    static void Play(SceneBuilder s)
-    {
-        s.Load();
-        Host.Step();
-        Host.Tap(s.play.gameObject);
-        Host.Wait(7f);
-    }
-
     // Drags, finger kept down, till the item (6 % of the screen height above it) is over.
     static void Hover(GameObject from, GameObject over, int frames = 20)
     {
@@ -77,7 +69,7 @@ public class DressSalonSeatTests
     {
         SceneBuilder s = SceneBuilder.BuildStart(false);
         InteractableClothes sweater = Clothes(s, "Sweater", -0.5f, Sweater, Adult_Female | Kid_Female);
-        Play(s);
+        s.Play();
         Character mother = s.mother;
         InteractableClothes dress = mother.characterLook.characterClothesTop;
         Drop(T(sweater), T(mother));
@@ -112,7 +104,7 @@ public class DressSalonSeatTests
         InteractableClothes kids = Clothes(s, "KidShorts", 0.5f, Shorts, Kid_Male | Kid_Female);
         InteractableClothes gown = Clothes(s, "Gown", -0.5f, Dress, Any_Adult);
         InteractableClothes shorts = Clothes(s, "Shorts", -1f, Shorts, Adult_Male);
-        Play(s);
+        s.Play();
         CharacterLook look = s.father.characterLook;
         InteractableClothes shirt = look.characterClothesTop, trousers = look.characterClothesBottom, skirt = s.daughter.characterLook.characterClothesBottom;
 
@@ -155,7 +147,7 @@ public class DressSalonSeatTests
         hat.IsWearableOnHead = hat.HideHair = true;
         s.mother.GetComponent<CharacterStartingConditions>().startingHeadWearable = hat.GetComponent<Interactable>();
         System.Func<int, bool> hatLook = i => !On(hairs.GetChild(i), "HideWithHat") && On(hairs.GetChild(i), "VisibleWithHat");
-        Play(s);
+        s.Play();
         Assert.True(Shown(s.mother, "AdultHairs") == 12 && hatLook(12));
 
         Hover(T(style), T(s.mother));
@@ -185,7 +177,7 @@ public class DressSalonSeatTests
         SceneBuilder s = SceneBuilder.BuildStart(false);
         ChangeStyle style = Styler(s, type);
         s.MakeCharacter("Rex", Dog, Items(s), new Vector3(-3.8f, 0f, 2f));
-        Play(s);
+        s.Play();
         Character character = Go(who).GetComponent<Character>();
         Vector3 start = style.transform.position;
         Assert.Equal(before, Shown(character, group));
@@ -212,7 +204,7 @@ public class DressSalonSeatTests
         phone.Particles = s.Make("Waves", phone.transform);
         GachaWhistle whistle = Tool<GachaWhistle>(s, "Whistle", -1.5f);
         SetSurpriseEyes eyes = Tool<SetSurpriseEyes>(s, "Surprise", 1.5f);
-        Play(s);
+        s.Play();
         GameObject away = Go("Enter3");
 
         Hover(T(brush), away);
@@ -253,8 +245,7 @@ public class DressSalonSeatTests
         s.Load();
         Host.Step();
         Assert.True(s.son.GetCaptor() == s.kidBench && Sounds("OnCharacterCaptured") == 0);
-        Host.Tap(s.play.gameObject);
-        Host.Wait(7f);
+        s.Play();
         Character mother = s.mother;
         GameObject touch = Go("TillTouch");
 

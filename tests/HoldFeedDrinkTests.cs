@@ -22,13 +22,6 @@ public class HoldFeedDrinkTests
     static SceneBuilder scene;
     static Vector2 finger;
 
-    static void Play()
-    {
-        scene.Load();
-        Host.Tap(SceneBuilder.Find("Play"));
-        Host.Wait(6.5f);
-    }
-
     static Interactable Item(string name, float x, float z = -11f)
     {
         return scene.MakeInteractable(name, scene.outdoorRooms[3].transform.Find("Interactables"), new Vector3(x, 0f, z + 12f), Vector3.one * 0.3f);
@@ -108,7 +101,7 @@ public class HoldFeedDrinkTests
             SceneBuilder.Receiver(probe.gameObject, Vector3.one * 0.6f);
         }
         probes[1].accept = probes[2].accept = true;
-        Play();
+        scene.Play();
         Vector3 start = can.transform.position;
 
         Vector2 centre = new Vector2(640f, 360f), under = centre - new Vector2(0f, 43.2f);
@@ -165,7 +158,7 @@ public class HoldFeedDrinkTests
         hat.PositionOnWearingHead = Vector3.up * 0.3f;
         SuperMarketApron market = pack.gameObject.AddComponent<SuperMarketApron>();
         Transform apron = (market.apron = scene.Make<OutfitPart>("Apron", pack.transform.Find("View"))).transform, home = apron.parent;
-        Play();
+        scene.Play();
         Character adult = Standing(), seated = adult == scene.father ? scene.mother : scene.father;
         GameObject hide = adult.HeadPivot.Find("AdultHairs").Cast<Transform>().Single(h => h.gameObject.activeSelf).Find("HideWithHat").gameObject, slot = adult.HeadTouchDetector.gameObject;
         Interactable item = hat.GetComponent<Interactable>();
@@ -248,7 +241,7 @@ public class HoldFeedDrinkTests
         Character[] little = { Add("Baby", CharacterType.Baby, -3.8f, -10f), Add("Dog", CharacterType.Dog, 3.8f, -10f), Add("Toddler", CharacterType.Toddler, 3.8f, -7f) };
         little[2].isSleeping = true;
         scene.sceneSound.CharacterDrinking.length = 100f;
-        Play();
+        scene.Play();
         Transform view = jug.GetComponent<Interactable>().view.transform;
         Character adult = Standing();
         Vector3 start = bun.transform.position, target = adult.mouthPivot.position + new Vector3(0f, 0.2f, -0.35f);

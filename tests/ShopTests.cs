@@ -8,6 +8,7 @@ public class ShopTests
 {
     SceneBuilder b;
     Transform room, drawer, curtain, tapArea;
+    GameObject drawerTouch;
     ATM atm;
     CashRegister register;
     BarcodeReader reader;
@@ -18,14 +19,6 @@ public class ShopTests
     Interactable[] plates;
     Trash bin;
     RestaurantClock clock;
-
-    void Play()
-    {
-        b.Load();
-        Host.Step();
-        Host.Tap(b.play.gameObject);
-        Host.Wait(7f);
-    }
 
     static bool Played(string clip) => GameManager.instance.transform.Find(clip) != null;
 
@@ -80,18 +73,16 @@ public class ShopTests
         {
             Item("Bill" + i, default, atm.billGroup, InteractableType.CashRegisterMoney).gameObject.AddComponent<ATM_Money>().atm = atm;
         }
-        register = b.MakeSeat("Register", room, new Vector3(4f, 0f, 5.5f), CharacterType.Any_Adult).gameObject.AddComponent<CashRegister>();
-        drawer = register.cashRegisterDrawer = b.Make("Drawer", register.transform, new Vector3(0f, 0.9f, 0f)).transform;
-        SceneBuilder.Touch(drawer.gameObject, 0.6f, 0.2f);
-        drawer.gameObject.AddComponent<CashRegisterDrawer>().register = register;
-        register.cashRegisterDrawerTouchDetector = drawer.GetComponent<CashRegisterDrawer>();
+        register = b.MakeCashRegister("Register", room, new Vector3(4f, 0f, 5.5f));
+        drawer = register.cashRegisterDrawer;
+        drawerTouch = register.cashRegisterDrawerTouchDetector.gameObject;
     }
 
     [Fact]
     public void Job16_AtmBillPaysAtTheRegister()
     {
         BuildMoney(1);
-        Play();
+        b.Play();
         Character cashier = b.father.IsCaptured ? b.mother : b.father;
         Interactable body = cashier.GetComponent<Interactable>();
         Drop(cashier, register);
@@ -118,7 +109,7 @@ public class ShopTests
         BuildMoney(2);
         Interactable plain = Item("Plain", new Vector3(-3f, 0f, 6f));
         Interactable money = Item("Money", new Vector3(-2f, 0f, 6.5f), null, InteractableType.CashRegisterMoney);
-        Play();
+        b.Play();
         GameObject bill0 = Go("Bill0"), bill1 = Go("Bill1");
         Host.Tap(atm.gameObject);
         Host.Wait(0.7f);
@@ -131,10 +122,10 @@ public class ShopTests
         DragOff(bill0.transform);
         Assert.True(atm.emptyATMView.activeSelf);
 
-        Host.Tap(drawer.gameObject);
+        Host.Tap(drawerTouch);
         Host.Wait(0.4f);
         Assert.Equal(-0.5f, drawer.localPosition.z, 2);
-        Host.Tap(drawer.gameObject);
+        Host.Tap(drawerTouch);
         Host.Wait(0.4f);
         Assert.Equal(-0.05f, drawer.localPosition.z, 2);
         Host.Wait(1f);
@@ -145,9 +136,9 @@ public class ShopTests
         }
         Character cashier = b.father.IsCaptured ? b.mother : b.father;
         Drop(cashier, register);
-        Assert.False(Host.Tap(drawer.gameObject));
+        Assert.False(Host.Tap(drawerTouch));
         DragOff(Go("RegisterTouch").transform);
-        Assert.True(cashier.transform.parent != register.transform && Host.Tap(drawer.gameObject));
+        Assert.True(cashier.transform.parent != register.transform && Host.Tap(drawerTouch));
     }
 
     /// <summary>Reader, weighed items Item0.., fitting room, gachapon with capsules Capsule0...</summary>
@@ -187,7 +178,7 @@ public class ShopTests
     {
         BuildShop(2, 2);
         Interactable plain = Item("Plain", new Vector3(1f, 0f, 6.5f));
-        Play();
+        b.Play();
         int last = -1;
         for (int i = 0; i < 6; i++)
         {
@@ -263,7 +254,7 @@ public class ShopTests
     public void Job18_PlatesSlotsKitchenAndClock()
     {
         BuildRestaurant(1);
-        Play();
+        b.Play();
         Interactable plate = plates[0];
         Assert.True(plate.rigidbody.isKinematic && plate.surfaceCollider.isTrigger);
         Drop(plate, bin);
@@ -297,7 +288,7 @@ public class ShopTests
     {
         BuildRestaurant(3);
         Interactable cup = Item("Cup", new Vector3(-2f, 0f, 6.5f));
-        Play();
+        b.Play();
         Drop(plates[0], slots[1]);
         Drop(cup, slots[0]);
         Assert.True(slots[0].plateStored == null && slots[1].plateStored.name == "Plate1");

@@ -54,9 +54,7 @@ public class StartTests
         Interactable can = scene.MakeInteractable("Can", room, new Vector3(3f, 0f, 2f), new Vector3(0.3f, 0.4f, 0.3f));
         can.gameObject.AddComponent<InteractableDisposable>();
         Trash trash = scene.MakeBin("Bin", room, new Vector3(1.5f, 0f, 3f), false);
-        scene.Load();
-        Host.Tap(SceneBuilder.Find("Play"));
-        Host.Wait(6.5f);
+        scene.Play();
         Vector3 start = can.transform.position;
 
         Host.Drag(SceneBuilder.TouchTarget(can.gameObject), trash.gameObject);

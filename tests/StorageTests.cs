@@ -22,13 +22,6 @@ public class StorageTests
     static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 0.02f, expected + " != " + actual);
     static void Turned(Vector3 euler, Transform t) => Assert.True(Quaternion.Angle(Quaternion.Euler(euler), t.localRotation) < 1f);
 
-    void Play()
-    {
-        s.Load();
-        Host.Tap(SceneBuilder.Find("Play"));
-        Host.Wait(6.5f);
-    }
-
     static void Tap(Component target, float wait)
     {
         Host.Tap(target.gameObject);
@@ -81,7 +74,7 @@ public class StorageTests
         var items = sizes.Select((size, i) => Storable(i * 0.5f - 2f, size, i == 7 || i == 9 ? InteractableType.Clothes : default)).ToArray();
         InteractableStorable a = Storable(-3.5f, MEDIUM), b = Storable(-3f, MEDIUM), c = Storable(-2.5f, MEDIUM);
         (mixed.interactablesStoredOnStart, b.gameObject.AddComponent<InteractableWeight>().weight) = (new[] { items[0] }, 0.25f);
-        Play();
+        s.Play();
         Tap(door, 0.6f);
         Turned(door.DoorOpenedAngle, door.DoorTransform);
         Assert.True(shelf.gameObject.activeSelf && door.transform.localPosition == door.ColliderPositionOpen);
@@ -123,7 +116,7 @@ public class StorageTests
         (left.otherDoor, right.otherDoor, stack.ownerDoors) = (right, left, new Door[] { left });
         (left.IsDrawer, left.DoorOpenedAngle, left.DrawerPositionOpened) = (true, Vector3.zero, Vector3.one);
         Interactable other = Thing("Other", 1f), top = Member(stack, 0);
-        Play();
+        s.Play();
         GameObject touch = SceneBuilder.Find("StackTouch");
         bool[] Shown() => On(view.clusterMembers.Append(view.emptySign.transform).ToArray());
         Swipe(touch, aside);
@@ -155,7 +148,7 @@ public class StorageTests
         Transform view = SceneBuilder.Find("VendingView").transform;
         GameObject touch = SceneBuilder.Find("VendingBottlesTouch");
         var stack = machine.GetComponent<ReceiverCluster>();
-        Play();
+        s.Play();
         for (int n = 2; n > 0; n--)
         {
             Host.Drag(touch, SceneBuilder.Find("Enter3"));
@@ -183,7 +176,7 @@ public class StorageTests
         Interactable owner = bag.GetComponentInParent<Interactable>(), plain = Thing("Plain", 2f);
         (stack.HideMembers, counter.isGiftOnCounter, owner.gameObject.AddComponent<ToyStoreGift>().giftCounterReceiver) = (true, true, counter);
         var toys = new[] { 0f, 0.5f }.Select(x => Thing("Toy" + x, x).gameObject.AddComponent<InteractableCollectable>()).ToArray();
-        Play();
+        s.Play();
         DragTo(toys[0], bag);
         DragTo(toys[1], bag);
         Assert.Equal(1, Heard("onStoreOnBag"));
@@ -218,7 +211,7 @@ public class StorageTests
         items[0].gameObject.AddComponent<HideOnDispose>();
         loose.gameObject.AddComponent<InteractableCluster>();
         loose.gameObject.AddComponent<BackToClusterOnDispose>().clusterOnDispose = stack;
-        Play();
+        s.Play();
         Host.Press(T(can));
         Glide(P(can), P(metal), false);
         Glide(P(metal), P(plastic));
@@ -254,7 +247,7 @@ public class StorageTests
     {
         Trash bin = Bin(2f, false, s.outdoorRooms[4].transform);
         var places = Enumerable.Range(0, 8).Select(d => s.MakeLitter("Litter" + d, s.outdoorRooms[4], 2, new Vector3(d * 0.5f - 2f, 0f, 1f))).ToArray();
-        Play();
+        s.Play();
         Interactable[] Out() => places.SelectMany(d => d.garbageObjects).Where(Up).ToArray();
         int rolls = 0, spawned = 0;
         LocationGarbageDispatcher freed = null;

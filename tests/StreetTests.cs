@@ -7,13 +7,6 @@ using Xunit;
 /// </summary>
 public class StreetTests
 {
-    static SceneBuilder Playing(SceneBuilder scene)
-    {
-        Host.Tap(SceneBuilder.Find("Play"));
-        Host.Wait(6.5f);
-        return scene;
-    }
-
     /// <summary>Taps StreetRight (+1) or StreetLeft (-1); with wait, lets the move end.</summary>
     static void Walk(int delta, bool wait = true)
     {
@@ -60,7 +53,7 @@ public class StreetTests
         scene.Load();
         Host.Step();
         float introEnd = Time.time + 6f;
-        Playing(scene);
+        scene.Play();
         Assert.False(wall.enabled);
         Assert.True(Host.Tap(SceneBuilder.Find("DockHandle")));
         Host.Wait(1f);
@@ -102,7 +95,8 @@ public class StreetTests
     [Fact]
     public void StreetEndsKeepTheirRoomsAndRejectStepsPastThem()
     {
-        SceneBuilder scene = Playing(SceneBuilder.BuildStart());
+        SceneBuilder scene = SceneBuilder.BuildStart();
+        scene.Play();
         Transform camera = scene.mainCamera.transform;
         Walk(1, false);
         Host.Wait(0.5f);
@@ -138,7 +132,8 @@ public class StreetTests
     [Fact]
     public void DockedCharactersComeBackOnlyInTheirOwnRoom()
     {
-        SceneBuilder scene = Playing(SceneBuilder.BuildStart());
+        SceneBuilder scene = SceneBuilder.BuildStart();
+        scene.Play();
         Character[] family = { scene.father, scene.mother, scene.son, scene.daughter };
         Host.Tap(SceneBuilder.Find("Enter3"));
         Host.Wait(1.5f);
@@ -169,7 +164,8 @@ public class StreetTests
     [Fact]
     public void DepthButtonEntersAStoreAndTheExitButtonLeavesIt()
     {
-        SceneBuilder scene = Playing(SceneBuilder.BuildStart());
+        SceneBuilder scene = SceneBuilder.BuildStart();
+        scene.Play();
         Walk(1);
         Transform camera = scene.mainCamera.transform;
         RoomController room = scene.outdoorRooms[4];
@@ -206,7 +202,8 @@ public class StreetTests
     [Fact]
     public void Room3OpensDeeperKeepsTheMusicAndNeighbourButtonsIgnoreTaps()
     {
-        SceneBuilder scene = Playing(SceneBuilder.BuildStart());
+        SceneBuilder scene = SceneBuilder.BuildStart();
+        scene.Play();
         Transform camera = scene.mainCamera.transform;
         Host.Wait(1.5f);
         Assert.True(Host.Tap(SceneBuilder.Find("Enter3")));
@@ -297,7 +294,7 @@ public class StreetTests
         Worn(on.topGroup, on.bottomGroup, on.sleeveLGroup, on.sleeveRGroup, on.legUpLGroup, on.legUpRGroup, on.legDwLGroup, on.legDwRGroup);
         Worn(kids.hatGroup, kids.topGroup, kids.sleeveLGroup, kids.sleeveRGroup);
 
-        Playing(scene);
+        scene.Play();
         Host.Wait(0.5f);
         float x = scene.environment.train.position.x;
         Assert.InRange(x, 35f, 39.5f);
@@ -319,7 +316,8 @@ public class StreetTests
     [Fact]
     public void TrainStartsAgainFromAnEndFacingItsWay()
     {
-        SceneBuilder scene = Playing(SceneBuilder.BuildStart());
+        SceneBuilder scene = SceneBuilder.BuildStart();
+        scene.Play();
         Transform train = scene.environment.train;
         Host.Wait(5f);
         // A step along the street comes back to Playing; the train runs on from where it was.

@@ -33,13 +33,6 @@ public class ToyTests
         return Host.objects.Count(o => o.name == clip && o.GetComponent<AudioSource>() != null);
     }
 
-    static void Play(SceneBuilder s)
-    {
-        s.Load();
-        Host.Tap(Find("Play"));
-        Host.Wait(6.5f);
-    }
-
     static void WalkToThePark()
     {
         for (int i = 0; i < 3; i++)
@@ -83,7 +76,7 @@ public class ToyTests
         Speaker speaker = Toy<Speaker>(s, "Speaker", s.outdoorRooms[3].transform, 4f);
         speaker.speakerView = View("Speaker");
         speaker.particles = s.Make<ParticleSystem>("SpeakerParticles", speaker.transform);
-        Play(s);
+        s.Play();
         return s;
     }
 
@@ -218,7 +211,7 @@ public class ToyTests
         shelf.destinationsBooks = shelf.destinationsSmall = shelf.destinationsBig = new Transform[0];
         shelf.destinationsMedium = new[] { shelf.transform };
         shelf.interactablesStoredOnStart = new InteractableStorable[0];
-        Play(s);
+        s.Play();
         SceneSound.instance.truckBoing.length = 5f;
         Interactable toy = Find(name).GetComponent<Interactable>();
         Host.Drag(SceneBuilder.TouchTarget(toy.gameObject), new Vector2(350f, 300f));
@@ -306,7 +299,7 @@ public class ToyTests
         var phone = Item<Phone>(s, "Phone", 3f, out part, out particles);
         phone.View = part;
         phone.Particles = particles;
-        Play(s);
+        s.Play();
 
         PickUp("Broom");
         Host.Wait(0.4f);
