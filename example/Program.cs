@@ -90,7 +90,7 @@ public static class Program
 
 /// <summary>
 /// Samples the scene after each frame and tells, by game time, the state changes, the touch and blur
-/// switches, store requests, analytics posts, the clips that started, the effects played and the
+/// switches, store requests, analytics posts, the clips that started, each effect played and the
 /// objects that appeared, were hidden or went away (the top-most of a subtree, if its name is
 /// unique); at the end of a command, the volumes that changed and the watched objects that moved
 /// (world pose; local pose under the camera).
@@ -110,7 +110,7 @@ class Report
     Dictionary<GameObject, Seen> seen = new Dictionary<GameObject, Seen>();
     readonly Dictionary<AudioSource, (bool playing, AudioClip clip)> sources = new Dictionary<AudioSource, (bool playing, AudioClip clip)>();
     readonly Dictionary<AudioSource, float> volumes = new Dictionary<AudioSource, float>();
-    readonly Dictionary<ParticleSystem, (bool playing, Vector3 position)> particles = new Dictionary<ParticleSystem, (bool playing, Vector3 position)>();
+    readonly List<(ParticleSystem system, Vector3 position)> plays = new List<(ParticleSystem system, Vector3 position)>();
     readonly Dictionary<Transform, (Vector3 position, Quaternion rotation)> starts = new Dictionary<Transform, (Vector3 position, Quaternion rotation)>();
     readonly Dictionary<Transform, (Vector3 position, Quaternion rotation)> lasts = new Dictionary<Transform, (Vector3 position, Quaternion rotation)>();
     readonly HashSet<Transform> moving = new HashSet<Transform>();
@@ -124,6 +124,7 @@ class Report
     {
         this.scene = scene;
         GameManager.instance.gameStateChanged += () => frameEvents.Add("state: " + GameManager.instance.gameState);
+        Host.particlesPlayed = system => plays.Add((system, system.transform.position));
         Sample();
         Begin();
         Add("state: " + GameManager.instance.gameState);
@@ -150,7 +151,8 @@ class Report
     {
         nameCounts = null;
         var sounds = new List<string>();
-        var effects = new List<string>();
+        var effects = plays.Select(p => Label(p.system.gameObject) + " at " + Format(p.position)).ToList();
+        plays.Clear();
         var now = new Dictionary<GameObject, Seen>();
         foreach (GameObject go in Host.objects)
         {
@@ -173,16 +175,6 @@ class Report
                     volumes[source] = source.volume;
                 }
                 sources[source] = (source.isPlaying, source.clip);
-            }
-            foreach (ParticleSystem system in go.GetComponents<ParticleSystem>())
-            {
-                particles.TryGetValue(system, out var before);
-                Vector3 position = system.transform.position;
-                if (system.isPlaying && (!before.playing || before.position != position))
-                {
-                    effects.Add(Label(go) + " at " + Format(position));
-                }
-                particles[system] = (system.isPlaying, position);
             }
         }
         var appeared = new List<string>();

@@ -86,14 +86,14 @@ public class SceneBuilder
     }
 
     /// <summary>
-    /// Loads the scene if it is not yet, taps Play and waits 6.5 s: the intro (6 s) is over, the
-    /// game Playing.
+    /// Loads the scene if it is not yet, taps Play and waits 7 s: the intro (6 s) is over, the game
+    /// Playing and the dock's handle up on the screen.
     /// </summary>
     public void Play()
     {
         Load();
         Host.Tap(play.gameObject);
-        Host.Wait(6.5f);
+        Host.Wait(7f);
     }
 
     /// <summary>

@@ -259,6 +259,7 @@ public class ShopTests
         Assert.True(plate.rigidbody.isKinematic && plate.surfaceCollider.isTrigger);
         Drop(plate, bin);
         Assert.True(slots[0].plateStored == null && !plate.gameObject.activeSelf && Played("cooking"));
+        b.effects.smokeParticles.Stop();
         Host.Wait(1f);
         Assert.True(plate.gameObject.activeSelf && Played("finishedCooking") && b.effects.smokeParticles.isPlaying);
         Near(Place(0.5f), plate.transform.position);

@@ -192,7 +192,7 @@ public class StorageTests
         Vector2 at = Camera.main.WorldToScreenPoint(bag.transform.position);
         Host.Tap(T(owner));
         Host.Step();
-        Assert.True(toys.All(toy => toy.transform.parent == plain.transform.parent && toy.interactable.rigidbody.velocity.y > 2f));
+        Assert.True(toys.All(toy => toy.transform.parent == plain.transform.parent && toy.interactable.rigidbody.velocity.y > 1f));
         Assert.True(owner.cluster.IsInCluster && !owner.gameObject.activeSelf && !counter.isGiftOnCounter && Heard("onOpenBag") == 1);
         Near(at, Smoke);
     }

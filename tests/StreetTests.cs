@@ -295,7 +295,6 @@ public class StreetTests
         Worn(kids.hatGroup, kids.topGroup, kids.sleeveLGroup, kids.sleeveRGroup);
 
         scene.Play();
-        Host.Wait(0.5f);
         float x = scene.environment.train.position.x;
         Assert.InRange(x, 35f, 39.5f);
         // t = 8 s: sin t = 0.99 and sin 6t = -0.77.

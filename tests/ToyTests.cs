@@ -205,6 +205,7 @@ public class ToyTests
         Item<Truck>(s, "Truck", -2f, out Transform box, out _).Box = box;
         UFO ufo = Item<UFO>(s, "Ufo", 2f, out _, out GameObject particles);
         ufo.Particles = particles;
+        particles.SetActive(false);
         ufo.Animator = ufo.transform.Find("View").gameObject.AddComponent<Animator>();
         ReceiverStorable shelf = s.Make<ReceiverStorable>("Shelf", s.outdoorRooms[3].transform, new Vector3(0f, 0f, 6.5f));
         SceneBuilder.Receiver(shelf.gameObject, new Vector3(1.5f, 1f, 1f));

@@ -38,12 +38,24 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Holds whether it plays.</summary>
+    /// <summary>
+    /// Holds whether it plays: from a Play on an object active in the hierarchy, which the host hears
+    /// (Host.particlesPlayed), until Stop or the object goes inactive.
+    /// </summary>
     public sealed class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = true; }
+        public void Play()
+        {
+            if (!gameObject.activeInHierarchy)
+                return;
+            isPlaying = true;
+            Host.particlesPlayed?.Invoke(this);
+        }
+
         public void Stop() { isPlaying = false; }
+
+        internal override void OnEngineDisable() { isPlaying = false; }
     }
 }

@@ -36,6 +36,9 @@ namespace UnityEngine
         /// <summary>Raised by Reset, so the other stand-ins clear their statics.</summary>
         public static event Action reset;
 
+        /// <summary>Raised by each ParticleSystem.Play that starts the system.</summary>
+        public static Action<ParticleSystem> particlesPlayed;
+
         /// <summary>Length of one frame in seconds.</summary>
         public static float frameTime = 1f / 30f;
 

@@ -11,7 +11,7 @@ namespace UnityEngine
 
     /// <summary>
     /// A plain body: each frame a non-kinematic one integrates its velocity (gravity when useGravity,
-    /// AddForce as force over the step), then stops on the floor at y = 0.
+    /// AddForce as force over one fixed step of 0.02 s), then stops on the floor at y = 0.
     /// </summary>
     public sealed class Rigidbody : Component
     {
@@ -146,6 +146,8 @@ namespace UnityEngine
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         /// <summary>Deceleration factor of a body sliding on the floor (times g).</summary>
         const float floorFriction = 0.6f;
+        /// <summary>The engine applies a force over one fixed physics step, whatever the frame's length.</summary>
+        const float fixedDeltaTime = 0.02f;
         static readonly Dictionary<(int, int), (Collider, Collider)> touching = new Dictionary<(int, int), (Collider, Collider)>();
 
         internal static void Clear() { touching.Clear(); }
@@ -240,7 +242,7 @@ namespace UnityEngine
 
         static void StepBody(Rigidbody body, float dt)
         {
-            Vector3 v = body.velocity + body.force / Math.Max(body.mass, 1e-6f) * dt;
+            Vector3 v = body.velocity + body.force / Math.Max(body.mass, 1e-6f) * fixedDeltaTime;
             body.force = Vector3.zero;
             if (body.useGravity)
                 v += gravity * dt;

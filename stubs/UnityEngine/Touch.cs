@@ -14,8 +14,9 @@ namespace UnityEngine
         static GameObject over;
 
         /// <summary>
-        /// Whether the touch reaches the object: active, and either an enabled 2D collider while an enabled
-        /// Physics2DRaycaster exists, or (no 2D collider) a UI Button or Image, which the canvas always reaches.
+        /// Whether the touch reaches the object: active, and either an enabled 2D collider on the screen
+        /// (its centre in front of Camera.main and within the screen) while an enabled Physics2DRaycaster
+        /// exists, or (no 2D collider) a UI Button or Image, which the canvas always reaches.
         /// </summary>
         static bool Hittable(GameObject go)
         {
@@ -23,8 +24,17 @@ namespace UnityEngine
                 return false;
             Collider2D collider = go.GetComponent<Collider2D>();
             if (collider != null)
-                return collider.enabled && RaycasterOn();
+                return collider.enabled && RaycasterOn() && OnScreen(go);
             return go.GetComponent<Button>() != null || go.GetComponent<Image>() != null;
+        }
+
+        static bool OnScreen(GameObject go)
+        {
+            Camera camera = Camera.main;
+            if (camera == null)
+                return true;
+            Vector3 screen = camera.WorldToScreenPoint(Centre(go));
+            return screen.z > 0f && screen.x >= 0f && screen.x <= Screen.width && screen.y >= 0f && screen.y <= Screen.height;
         }
 
         static bool RaycasterOn()
