@@ -211,26 +211,19 @@ public class SceneBuilder
 
         environment = Make<EnvironmentController>("Environment");
         environment.train = Make("Train", environment.transform, new Vector3(82f, 0.5f, 14f)).transform;
-        environment.bar = Make("CrossingBar", environment.transform, new Vector3(-3f, 0f, 12f)).transform;
+        // The controller sets the bar's local position every frame: it hangs under the crossing.
+        environment.bar = Make("CrossingBar", Make("Crossing", environment.transform, new Vector3(-3f, 0f, 12f)).transform).transform;
         watched.Add(environment.train);
     }
 
     /// <summary>
-    /// The SceneController with its pools, the 8 outdoor and 8 indoor rooms, the clothes racks and
+    /// The 8 outdoor and 8 indoor rooms, the SceneController with its pools, the clothes racks and
     /// the two seats of the start.
     /// </summary>
     void BuildStreet()
     {
-        sceneController = Make<SceneController>("SceneController");
-        sceneController.startingRoomNumber = 3;
-        sceneController.activeStartingScenes = new RoomController[0];
-        sceneController.outdoorRooms = outdoorRooms;
-        sceneController.indoorRooms = indoorRooms;
-        MakeClothesPool("ClothesPool");
-        MakeClothesPool("ButtonClothesPool");
-        Make<ButtonHatsPool>("ButtonHatsPool", sceneController.transform);
-        ClothesStoragePool storage = Make<ClothesStoragePool>("ClothesStoragePool", sceneController.transform);
-
+        // The rooms' depth buttons come first: their Start subscribes to the transition messages
+        // that SceneController's Start posts.
         for (int number = 0; number < 8; number++)
         {
             for (int depth = 0; depth < 2; depth++)
@@ -261,6 +254,16 @@ public class SceneBuilder
                 }
             }
         }
+
+        sceneController = Make<SceneController>("SceneController");
+        sceneController.startingRoomNumber = 3;
+        sceneController.activeStartingScenes = new RoomController[0];
+        sceneController.outdoorRooms = outdoorRooms;
+        sceneController.indoorRooms = indoorRooms;
+        MakeClothesPool("ClothesPool");
+        MakeClothesPool("ButtonClothesPool");
+        Make<ButtonHatsPool>("ButtonHatsPool", sceneController.transform);
+        ClothesStoragePool storage = Make<ClothesStoragePool>("ClothesStoragePool", sceneController.transform);
 
         adultRack = MakeRack("AdultRack", indoorRooms[3].transform, new Vector3(-2f, 0f, 4f));
         kidRack = MakeRack("KidRack", indoorRooms[3].transform, new Vector3(2f, 0f, 4f));
@@ -295,7 +298,7 @@ public class SceneBuilder
             {
                 outfit.pelvis = Part(outfit, "Pelvis");
             }
-            if (bottom && type != OutfitType.Skirt && type != OutfitType.Dress)
+            if (bottom && type != OutfitType.Dress)
             {
                 outfit.legUpLeft = Part(outfit, "LegUpL");
                 outfit.legUpRight = Part(outfit, "LegUpR");
@@ -708,9 +711,11 @@ public class SceneBuilder
     }
 
     /// <summary>
-    /// The canvas: title with Play, intro bars, buy button with its controller, street arrows
-    /// StreetLeft and StreetRight, and the UIController with its hidden parental gate and answer
-    /// buttons GateAnswer0 to GateAnswer2.
+    /// The canvas: title with Play, intro bars, buy button with its controller and the buttons
+    /// ShowBuyBackground and HideBuyBackground, and the UIController with its hidden parental gate
+    /// and answer buttons GateAnswer0 to GateAnswer2. The street arrows StreetLeft and StreetRight
+    /// hang under the camera at the screen's sides, on 2D colliders: like the rest of the touch
+    /// input, they obey the touch raycaster.
     /// </summary>
     void BuildUI()
     {
@@ -728,8 +733,14 @@ public class SceneBuilder
         buyFullVersion.ParticleImage = particle.AddComponent<Image>();
         buyFullVersion.ParticleTransform = (RectTransform)particle.transform;
         gameUI.buyFullVersionButton = MakeButton("Buy", buyFullVersion.transform, buyFullVersion.OnBuyFullVersionTap).gameObject;
-        MakeButton("StreetLeft", gameUI.transform, () => sceneController.ChangeRoom(-1));
-        MakeButton("StreetRight", gameUI.transform, () => sceneController.ChangeRoom(1));
+        MakeButton("ShowBuyBackground", gameUI.transform, buyFullVersion.ShowBuyFullVersionBackground);
+        MakeButton("HideBuyBackground", gameUI.transform, buyFullVersion.HideBuyFullVersionBackground);
+        foreach (int step in new[] { -1, 1 })
+        {
+            Button arrow = MakeButton(step < 0 ? "StreetLeft" : "StreetRight", mainCamera.transform, () => sceneController.ChangeRoom(step));
+            arrow.transform.localPosition = new Vector3(step * 5f, 0f, 5.5f);
+            Touch(arrow.gameObject, 0.8f, 0.8f);
+        }
 
         uiController = Make<UIController>("UIController");
         parentalGate = Make<ParentalGate>("ParentalGate", uiController.transform);
@@ -743,7 +754,7 @@ public class SceneBuilder
     }
 
     /// <summary>
-    /// A canvas button (no 2D collider), clicked whatever the touch raycaster does.
+    /// A button; on the canvas (no 2D collider) it is clicked whatever the touch raycaster does.
     /// </summary>
     public Button MakeButton(string name, Transform parent, UnityAction onClick)
     {

@@ -264,21 +264,17 @@ public class DockAndPurchaseTests
     [Fact]
     public void Purchase_BackgroundPausesAndResumes()
     {
-        Button show = null, hide = null;
-        Play(s =>
-        {
-            show = s.MakeButton("ShowBuyBackground", s.gameUI.transform, s.buyFullVersion.ShowBuyFullVersionBackground);
-            hide = s.MakeButton("HideBuyBackground", s.gameUI.transform, s.buyFullVersion.HideBuyFullVersionBackground);
-        });
+        Play();
+        GameObject show = SceneBuilder.Find("ShowBuyBackground"), hide = SceneBuilder.Find("HideBuyBackground");
         Image background = b.buyFullVersion.Background;
 
-        TapAndWait(show.gameObject, 1.4f);
+        TapAndWait(show, 1.4f);
         Assert.Equal(GameState.Paused, b.gameManager.gameState);
         Assert.False(b.touchRaycaster.enabled);
         Assert.True(background.gameObject.activeSelf);
         Assert.Equal(0.5f, background.color.a, 3);
 
-        TapAndWait(hide.gameObject, 0.1f);
+        TapAndWait(hide, 0.1f);
         Assert.Equal(GameState.Playing, b.gameManager.gameState);
         Assert.True(b.touchRaycaster.enabled);
         Assert.True(background.gameObject.activeSelf);
@@ -286,9 +282,9 @@ public class DockAndPurchaseTests
         Assert.False(background.gameObject.activeSelf);
 
         // Shown again during the hiding fade, it stays.
-        Host.Tap(show.gameObject);
-        TapAndWait(hide.gameObject, 0.1f);
-        TapAndWait(show.gameObject, 0.5f);
+        Host.Tap(show);
+        TapAndWait(hide, 0.1f);
+        TapAndWait(show, 0.5f);
         Assert.True(background.gameObject.activeSelf);
         Assert.Equal(GameState.Paused, b.gameManager.gameState);
     }

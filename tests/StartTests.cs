@@ -23,9 +23,9 @@ public class StartTests
         Assert.Equal(GameState.GameTitle, scene.gameManager.gameState);
         Assert.True(scene.title.gameObject.activeSelf);
         Assert.False(scene.touchRaycaster.enabled);
-        // Before Playing a tap on a touch detector reaches nothing.
-        Assert.False(Host.Tap(SceneBuilder.Find("Enter3")));
-        Assert.Equal(0, scene.sceneController.actualDepth);
+        // Before Playing a tap on a touch detector or a street arrow reaches nothing.
+        Assert.False(Host.Tap(SceneBuilder.Find("Enter3")) || Host.Tap(SceneBuilder.Find("StreetRight")));
+        Assert.True(scene.sceneController.actualDepth == 0 && scene.sceneController.actualRoom == 3);
 
         Assert.True(Host.Tap(SceneBuilder.Find("Play")));
         Assert.Equal(new[] { GameState.Starting, GameState.Intro }, states);
@@ -36,6 +36,10 @@ public class StartTests
         Assert.Equal(new[] { GameState.Starting, GameState.Intro, GameState.Playing }, states);
         Assert.True(scene.touchRaycaster.enabled);
         Assert.False(scene.gameUI.introBars.activeSelf);
+        // Only the start room's outdoor depth button shows its arrow and is free.
+        Assert.True(SceneBuilder.Find("Enter3Arrow").activeSelf);
+        Host.Tap(SceneBuilder.Find("Exit3"));
+        Assert.Equal(GameState.Playing, scene.gameManager.gameState);
         AssertNear(new Vector3(0f, 5f, -17f), scene.mainCamera.transform.position);
         AssertNear(new Vector3(22f, 0f, 0f), scene.mainCamera.transform.eulerAngles);
 

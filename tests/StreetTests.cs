@@ -100,7 +100,8 @@ public class StreetTests
         Transform camera = scene.mainCamera.transform;
         Walk(1, false);
         Host.Wait(0.5f);
-        Walk(1, false);
+        // The touch is off during a move: a second step reaches nothing.
+        Assert.False(Host.Tap(SceneBuilder.Find("StreetRight")));
         Host.Wait(0.6f);
         Assert.Equal(4, scene.sceneController.actualRoom);
         Near(14f, camera.localPosition.x);
