@@ -7,9 +7,10 @@ using UnityEngine;
 
 /// <summary>
 /// The console host: builds and loads the start scene, then reads commands from standard input
-/// until its end (tap NAME, drag NAME TARGET, wait SECONDS) and after each one prints what the game
-/// did. A name is a GameObject's name; see SceneBuilder.TouchTarget for what the finger touches. A
-/// drag ends over TARGET's 2D collider, else over its origin.
+/// until its end (tap NAME, drag NAME TARGET [SECONDS], wait SECONDS) and after each one prints what
+/// the game did. A name is a GameObject's name; see SceneBuilder.TouchTarget for what the finger
+/// touches. A drag moves the finger in 20 frames to TARGET's 2D collider, else to its origin, and
+/// holds it there SECONDS (none by default) before lifting it.
 /// </summary>
 public static class Program
 {
@@ -47,9 +48,10 @@ public static class Program
 
     static void Run(string[] words, Report report)
     {
-        if (words[0] == "wait" && words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+        float seconds = 0f;
+        if (words[0] == "wait" && words.Length == 2 && Seconds(words[1], out seconds))
         {
-            report.Step(Math.Max(1, (int)Math.Ceiling(seconds / Host.frameTime - 0.001f)));
+            report.Step(Math.Max(1, Frames(seconds)));
         }
         else if (words[0] == "tap" && words.Length == 2)
         {
@@ -60,20 +62,39 @@ public static class Program
             }
             report.Sample();
         }
-        else if (words[0] == "drag" && words.Length == 3)
+        else if (words[0] == "drag" && (words.Length == 3 || words.Length == 4 && Seconds(words[3], out seconds)))
         {
             GameObject from = Target(words[1]);
             GameObject over = Target(words[2]);
             if (from != null && over != null)
             {
-                Host.Drag(from, over, 20);
+                Host.Press(from);
+                Vector2 start = Host.ScreenPoint(from), end = Host.ScreenPoint(over);
+                for (int i = 1; i < 20; i++)
+                {
+                    Host.MoveTo(Vector2.Lerp(start, end, i / 20f));
+                    report.Step(1);
+                }
+                Host.MoveTo(over);
+                report.Step(1 + Frames(seconds));
+                Host.Release();
             }
             report.Sample();
         }
         else
         {
-            Console.WriteLine("  error: unknown command (tap NAME, drag NAME TARGET, wait SECONDS)");
+            Console.WriteLine("  error: unknown command (tap NAME, drag NAME TARGET [SECONDS], wait SECONDS)");
         }
+    }
+
+    static bool Seconds(string word, out float seconds)
+    {
+        return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) && seconds >= 0f;
+    }
+
+    static int Frames(float seconds)
+    {
+        return (int)Math.Ceiling(seconds / Host.frameTime - 0.001f);
     }
 
     static GameObject Target(string name)
@@ -90,10 +111,11 @@ public static class Program
 
 /// <summary>
 /// Samples the scene after each frame and tells, by game time, the state changes, the touch and blur
-/// switches, store requests, analytics posts, the clips that started, each effect played and the
-/// objects that appeared, were hidden or went away (the top-most of a subtree, if its name is
-/// unique); at the end of a command, the volumes that changed and the watched objects that moved
-/// (world pose; local pose under the camera).
+/// switches, store requests, analytics posts, the clips that started, each effect played, the
+/// parental gate's title, question and answers when it appears, and the objects that appeared,
+/// were hidden or went away (the top-most of a subtree, if its name is unique); at the end of a
+/// command, the volumes that changed and the watched objects that moved (world pose; local pose
+/// under the camera).
 /// </summary>
 class Report
 {
@@ -116,6 +138,7 @@ class Report
     readonly HashSet<Transform> moving = new HashSet<Transform>();
     readonly Dictionary<Behaviour, bool> switches = new Dictionary<Behaviour, bool>();
     int storeRequests;
+    bool gateShown;
     int analyticsPosts;
     readonly List<string> frameEvents = new List<string>();
     Dictionary<string, int> nameCounts;
@@ -229,6 +252,12 @@ class Report
         AddList("sound", sounds);
         AddList("effect", effects);
         AddList("appeared", appeared);
+        ParentalGate gate = scene.parentalGate;
+        if (gate.gameObject.activeInHierarchy && !gateShown)
+        {
+            Add("gate: " + gate.title + ", " + gate.question + " = ? " + string.Join(", ", gate.choices.Select((c, i) => "GateAnswer" + i + " " + c)));
+        }
+        gateShown = gate.gameObject.activeInHierarchy;
         AddList("hidden", hidden);
         AddList("gone", gone);
 
