@@ -51,7 +51,7 @@ public static class Program
         float seconds = 0f;
         if (words[0] == "wait" && words.Length == 2 && Seconds(words[1], out seconds))
         {
-            report.Step(Math.Max(1, Frames(seconds)));
+            Host.Step(Math.Max(1, Frames(seconds)));
         }
         else if (words[0] == "tap" && words.Length == 2)
         {
@@ -68,16 +68,7 @@ public static class Program
             GameObject over = Target(words[2]);
             if (from != null && over != null)
             {
-                Host.Press(from);
-                Vector2 start = Host.ScreenPoint(from), end = Host.ScreenPoint(over);
-                for (int i = 1; i < 20; i++)
-                {
-                    Host.MoveTo(Vector2.Lerp(start, end, i / 20f));
-                    report.Step(1);
-                }
-                Host.MoveTo(over);
-                report.Step(1 + Frames(seconds));
-                Host.Release();
+                Host.Drag(from, over, 20, Frames(seconds));
             }
             report.Sample();
         }
@@ -138,7 +129,6 @@ class Report
     readonly HashSet<Transform> moving = new HashSet<Transform>();
     readonly Dictionary<Behaviour, bool> switches = new Dictionary<Behaviour, bool>();
     int storeRequests;
-    bool gateShown;
     int analyticsPosts;
     readonly List<string> frameEvents = new List<string>();
     Dictionary<string, int> nameCounts;
@@ -148,6 +138,7 @@ class Report
         this.scene = scene;
         GameManager.instance.gameStateChanged += () => frameEvents.Add("state: " + GameManager.instance.gameState);
         Host.particlesPlayed = system => plays.Add((system, system.transform.position));
+        Host.frameEnded = Sample;
         Sample();
         Begin();
         Add("state: " + GameManager.instance.gameState);
@@ -156,15 +147,6 @@ class Report
     public void Add(string text)
     {
         lines.Add(string.Format(CultureInfo.InvariantCulture, "  {0,6:0.00} {1}", Time.time, text));
-    }
-
-    public void Step(int frames)
-    {
-        for (int i = 0; i < frames; i++)
-        {
-            Host.Step();
-            Sample();
-        }
     }
 
     /// <summary>
@@ -253,11 +235,10 @@ class Report
         AddList("effect", effects);
         AddList("appeared", appeared);
         ParentalGate gate = scene.parentalGate;
-        if (gate.gameObject.activeInHierarchy && !gateShown)
+        if (appeared.Contains(gate.name))
         {
             Add("gate: " + gate.title + ", " + gate.question + " = ? " + string.Join(", ", gate.choices.Select((c, i) => "GateAnswer" + i + " " + c)));
         }
-        gateShown = gate.gameObject.activeInHierarchy;
         AddList("hidden", hidden);
         AddList("gone", gone);
 

@@ -10,7 +10,7 @@ namespace UnityEngine
     /// <summary>
     /// The host: owns the scene, loads it, steps frames and feeds the touch screen.
     /// Frame order (Step): Time advances; pending Starts; Update; LateUpdate; due Invokes; coroutines;
-    /// physics (bodies, then trigger enter/exit); destroyed objects leave their parents.
+    /// physics (bodies, then trigger enter/exit); destroyed objects leave their parents; frameEnded.
     /// Destroy acts at once (OnDisable, OnDestroy, == null); Reset ends the scene silently (no callbacks).
     /// </summary>
     public static partial class Host
@@ -38,6 +38,9 @@ namespace UnityEngine
 
         /// <summary>Raised by each ParticleSystem.Play that starts the system.</summary>
         public static Action<ParticleSystem> particlesPlayed;
+
+        /// <summary>Called at the end of each frame that Step runs.</summary>
+        public static Action frameEnded;
 
         /// <summary>Length of one frame in seconds.</summary>
         public static float frameTime = 1f / 30f;
@@ -297,6 +300,7 @@ namespace UnityEngine
                 detach.Clear();
                 scripts.RemoveAll(m => m.destroyed);
                 cameras.RemoveAll(c => c.destroyed);
+                frameEnded?.Invoke();
             }
         }
 

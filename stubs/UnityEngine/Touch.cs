@@ -171,8 +171,11 @@ namespace UnityEngine
             return Lift();
         }
 
-        /// <summary>Press on one object, move in steps to another with a frame after each, release over it.</summary>
-        public static void Drag(GameObject from, GameObject over, int steps = 10)
+        /// <summary>
+        /// Press on one object, move in steps to another with a frame after each, hold there for
+        /// holdFrames more frames, release over it.
+        /// </summary>
+        public static void Drag(GameObject from, GameObject over, int steps = 10, int holdFrames = 0)
         {
             Press(from);
             Vector2 start = pointer.position, end = ScreenPoint(over);
@@ -182,7 +185,7 @@ namespace UnityEngine
                 Step();
             }
             MoveTo(over);
-            Step();
+            Step(1 + holdFrames);
             Release();
         }
 
