@@ -116,15 +116,20 @@ public class CharacterAnimationsBase : MonoBehaviour
 
         Sequence s = DOTween.Sequence();
         s.AppendInterval(0.5f);
-        // Read now, from whatever state layer 0 is playing when this is called.
-        s.AppendInterval(animator.GetCurrentAnimatorStateInfo(0).length);
-        s.OnComplete(() =>
+        s.AppendCallback(() =>
+        {
+            animator.Play(AnimationName);
+            ShowEyesSurprise();
+            // Update applies the Play at once, so the length read is the named state's.
+            animator.Update(0f);
+            DOTween.Sequence().AppendInterval(animator.GetCurrentAnimatorStateInfo(0).length).OnComplete(() =>
             {
                 ShowAnimation(CharacterAnimation.IDLE);
                 ShowEyesNormal();
                 interactable.SetBusy(false);
 
             });
+        });
 
     }
 
@@ -138,15 +143,14 @@ public class CharacterAnimationsBase : MonoBehaviour
         {
             actualAnimation = CharacterAnimation.DRESS;
             animator.Play(AnimationName);
-        });
-        // Read when the sequence is built, before the callback's Play runs 0.5s later, so this is
-        // the length of the state playing at call time, plus 0.3s.
-        s.AppendInterval(animator.GetCurrentAnimatorStateInfo(0).length + 0.3f);
-        s.OnComplete(() =>
-        {
-            ShowAnimation(CharacterAnimation.IDLE);
-            interactable.SetBusy(false);
+            // Update applies the Play at once, so the wait is the named state's length, plus 0.3s.
+            animator.Update(0f);
+            DOTween.Sequence().AppendInterval(animator.GetCurrentAnimatorStateInfo(0).length + 0.3f).OnComplete(() =>
+            {
+                ShowAnimation(CharacterAnimation.IDLE);
+                interactable.SetBusy(false);
 
+            });
         });
 
     }

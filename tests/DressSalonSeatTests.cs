@@ -72,6 +72,7 @@ public class DressSalonSeatTests
         s.Play();
         Character mother = s.mother;
         InteractableClothes dress = mother.characterLook.characterClothesTop;
+        mother.GetComponentInChildren<Animator>().stateLengths["Dress"] = 2f;
         Drop(T(sweater), T(mother));
         Assert.True(mother.characterLook.characterClothesTop == sweater && !sweater.gameObject.activeSelf);
         Assert.True(Pool(Sweater).bodyUp.parent == mother.BodyPivot && Pool(Sweater).sleeveRight.parent.name == "Pivot_Arm_UP_R");
@@ -81,6 +82,10 @@ public class DressSalonSeatTests
         Assert.True(s.effects.successParticles.isPlaying && Sounds("OnSuccess") == 1 && Sounds("MotherChangeClothes") == 0);
         Host.Wait(0.6f);
         Assert.True(Pose(mother) == "Dress" && Sounds("MotherChangeClothes") == 1);
+        Host.Wait(1.6f);
+        Assert.True(mother.GetComponent<Interactable>().GetBusy() && Pose(mother) == "Dress");
+        Host.Wait(0.8f);
+        Assert.True(!mother.GetComponent<Interactable>().GetBusy() && Pose(mother) == "Idle");
 
         Host.Tap(Go("Enter3"));
         Host.Wait(2f);

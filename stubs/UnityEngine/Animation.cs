@@ -29,6 +29,9 @@ namespace UnityEngine
         public void Play(string stateName, int layer) { layers[layer < 0 ? 0 : layer] = stateName; }
         public void Play(string stateName, int layer, float normalizedTime) { Play(stateName, layer); }
 
+        /// <summary>Evaluates the animator now; here a Play takes effect at once, so nothing is left to do.</summary>
+        public void Update(float deltaTime) { }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             float length = 1f;
