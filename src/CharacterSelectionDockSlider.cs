@@ -71,6 +71,7 @@ public class CharacterSelectionDockSlider : MonoBehaviour, IBeginDragHandler, ID
 			if (draggerScaleFactor > 1f)
 			{
 				ExecuteEvents.Execute(eventData.pointerPress, eventData, ExecuteEvents.endDragHandler);
+				eventData.pointerDrag = null;
 			}
 		}
 		else if (finalDeltaY > (expandedPosition))
@@ -81,6 +82,7 @@ public class CharacterSelectionDockSlider : MonoBehaviour, IBeginDragHandler, ID
 			if (draggerScaleFactor < -0.35f)
 			{
 				ExecuteEvents.Execute(eventData.pointerPress, eventData, ExecuteEvents.endDragHandler);
+				eventData.pointerDrag = null;
 			}
 		}
 
@@ -114,6 +116,8 @@ public class CharacterSelectionDockSlider : MonoBehaviour, IBeginDragHandler, ID
 		// Ignores the click that follows a drag.
 		if (!eventData.dragging)
 		{
+			// Like a drag's end, this keeps the idle wobble in Update off until the scale settles.
+			isDragging = true;
 
 			if (dockOpened)
 			{
@@ -128,7 +132,10 @@ public class CharacterSelectionDockSlider : MonoBehaviour, IBeginDragHandler, ID
 				dragger.DOScale(new Vector3(1.2f, 0.8f, 1), 0.1f);
 			}
 
-			dragger.DOScale(Vector3.one, 0.5f ).SetDelay(0.15f).SetEase(Ease.OutElastic);
+			dragger.DOScale(Vector3.one, 0.5f ).SetDelay(0.15f).SetEase(Ease.OutElastic).OnComplete(delegate()
+			{
+				isDragging = false;
+			});
 		}
 	}
 

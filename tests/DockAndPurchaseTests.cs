@@ -121,6 +121,17 @@ public class DockAndPurchaseTests
             Assert.Equal(open, b.dockSlider.dockOpened);
             Assert.Equal(open ? 0.83f : 0f, Slide, 3);
         }
+
+        // Pulled up past its limit the drag ends and opens the dock: coming back down changes nothing.
+        Host.Wait(1f);
+        Vector2 top = Swipe(handle, new Vector2(0f, 400f));
+        Assert.True(b.dockSlider.dockOpened);
+        Host.MoveTo(top - new Vector2(0f, 600f));
+        Host.Step();
+        Host.Release();
+        Host.Wait(1f);
+        Assert.True(b.dockSlider.dockOpened);
+        Assert.Equal(0.83f, Slide, 3);
     }
 
     [Fact]
