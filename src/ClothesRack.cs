@@ -122,7 +122,7 @@ public class ClothesRack : MonoBehaviour, IDragAndDropEvents
         interactable.rigidbody.isKinematic = true;
         interactable.surfaceCollider.enabled = false;
         interactable.betweenInteractablesTrigger.enabled = false;
-        interactable.betweenInteractablesTrigger.enabled = false;
+        interactable.betweenInteractablesCollider.enabled = false;
         interactable.touchDetector.enabled = false;
         // Reparented before tweening, so the local move targets rack coordinates and starts from
         // where the item was.

@@ -65,7 +65,7 @@ public class InteractableClothes : InteractableWithCharacter
         interactable.rigidbody.isKinematic = false;
         interactable.surfaceCollider.enabled = true;
         interactable.betweenInteractablesTrigger.enabled = true;
-        interactable.betweenInteractablesTrigger.enabled = true;
+        interactable.betweenInteractablesCollider.enabled = true;
         interactable.touchDetector.enabled = true;
         interactable.transform.SetParent (SceneController.instance.GetActualRoom().transform);
         // Clears any motion left over from before the release.

@@ -53,7 +53,7 @@ public class InteractableCluster : MonoBehaviour
 		interactable.rigidbody.isKinematic = true;
 		interactable.surfaceCollider.enabled = false;
         interactable.betweenInteractablesTrigger.enabled = false;
-		interactable.betweenInteractablesTrigger.enabled = false;
+		interactable.betweenInteractablesCollider.enabled = false;
 		interactable.touchDetector.enabled = false;
         interactable.transform.SetParent (ParentCluster.ClusterGroup);
         interactable.transform.localRotation = Quaternion.identity;
@@ -91,7 +91,7 @@ public class InteractableCluster : MonoBehaviour
 		interactable.rigidbody.isKinematic = false;
 		interactable.surfaceCollider.enabled = true;
 		interactable.betweenInteractablesTrigger.enabled = true;
-		interactable.betweenInteractablesTrigger.enabled = true;
+		interactable.betweenInteractablesCollider.enabled = true;
 		interactable.touchDetector.enabled = true;
 		interactable.transform.SetParent (SceneController.instance.GetActualRoom ().transform);
         InteractableDragAndDrop.TransferTouch (eventData, interactable.touchDetector.gameObject);

@@ -124,7 +124,7 @@ public class InteractableEdible : InteractableWithCharacter
         interactable.rigidbody.isKinematic = true;
         interactable.surfaceCollider.enabled = false;
         interactable.betweenInteractablesTrigger.enabled = false;
-        interactable.betweenInteractablesTrigger.enabled = false;
+        interactable.betweenInteractablesCollider.enabled = false;
         interactable.touchDetector.enabled = false;
 
         interactable.SetViewLayerOnTop(interactable.view);
@@ -161,7 +161,7 @@ public class InteractableEdible : InteractableWithCharacter
             interactable.rigidbody.isKinematic = false;
             interactable.surfaceCollider.enabled = true;
             interactable.betweenInteractablesTrigger.enabled = true;
-            interactable.betweenInteractablesTrigger.enabled = true;
+            interactable.betweenInteractablesCollider.enabled = true;
             interactable.disposable.Dispose();
         }
 
