@@ -320,7 +320,7 @@ public class Character : MonoBehaviour {
 		// The room is looked up with the old numbers, so the numbers are updated only afterwards.
 		SceneController.instance.GetRoom(ActualRoomNumber, ActualDepthNumber).OnCharacterLeft(this);
 		
-		SceneController.instance.GetActualRoom().OnCharacterJoined( this );
+		SceneController.instance.GetRoom(newRoom, newDepth).OnCharacterJoined( this );
 
 		ActualRoomNumber = newRoom;
 		ActualDepthNumber = newDepth;

@@ -428,6 +428,8 @@ public class CharacterLook : MonoBehaviour {
         ResetPart(leftLegDown);
         ResetPart(rightLegUp);
         ResetPart(rightLegDown);
+        sleeveLeft = sleeveRight = pelvis = bodyUp = leftLegUp = leftLegDown = rightLegUp = rightLegDown = null;
+        characterClothesTop = characterClothesBottom = null;
     }
 
     /// <summary>

@@ -133,6 +133,10 @@ public class Door : MonoBehaviour
         {
             doorTweener.Kill();
         }
+        if (drawerTweener != null)
+        {
+            drawerTweener.Kill();
+        }
         if (OnDoorClosedClip != null)
         {
             GameManager.instance.soundKit.PlayClip(OnDoorClosedClip, CalviLioKit.SoundKitChannel.SFX_CHANNEL);
@@ -148,6 +152,10 @@ public class Door : MonoBehaviour
         SetTouchColliderTransform();
 
         doorTweener = DoorTransform.DOLocalRotate(DoorClosedAngle, .3f).SetEase(Ease.InOutQuad);
+        if (IsDrawer)
+        {
+            drawerTweener = DoorTransform.DOLocalMove(DrawerPositionClosed, .3f, false).SetEase(Ease.OutQuint);
+        }
     }
 
     /// <summary>

@@ -21,7 +21,7 @@ public class GachaWhistle : InteractableWithCharacter {
 
 	public override void OnDraggingExitCharacter (Character character)
 	{
-		if (character.CharacterType != CharacterType.Dog && !character.isLying && !character.isSleeping){
+		if (character.CharacterType != CharacterType.Dog){
 			isOnCharacter = false;
 		}
 	}

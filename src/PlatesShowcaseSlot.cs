@@ -23,13 +23,12 @@ public class PlatesShowcaseSlot : MonoBehaviour, IDragAndDropEvents
         if (interactable.GetComponent<PlatesShowcasePlate>() == null)
             return false;
 
-        plateStored = interactable.GetComponent<PlatesShowcasePlate>();
-
-        if (plateStored.GetComponent<Interactable>().GetBusy())
+        if (interactable.GetBusy())
         {
             return false;
         }
 
+        plateStored = interactable.GetComponent<PlatesShowcasePlate>();
         plateStored.StoreInShowcaseSlot(this);
         return true;
     }

@@ -51,4 +51,9 @@ public class Speaker : MonoBehaviour, IPointerClickHandler
     {
         GameManager.instance.soundKit.onMusicPreferenceChanged += OnMusicPreferenceChanged;
     }
+
+    private void OnDestroy()
+    {
+        GameManager.instance.soundKit.onMusicPreferenceChanged -= OnMusicPreferenceChanged;
+    }
 }
