@@ -72,12 +72,14 @@ public class CharacterSelectionButton : MonoBehaviour {
     public void AddCharacterToButton()
     {
         SetCharacterInDock();
-        // This flag is cleared only by the drop's completion callback.
+        // This flag is cleared by the drop's completion callback, or by Pop or GoDown killing the drop.
         isAnimating = true;
 
         // The view drops in from above (y = 1), unlike Pop, which rises from the hidden position.
         view.transform.localPosition = new Vector3(0f, 1f, -0.4f);
 
+        if (popTweener != null)
+            popTweener.Kill ();
         popTweener = view.transform.DOLocalMoveY(posY, 0.4f).SetEase(Ease.OutBack).OnComplete(() =>
         {
             isAnimating = false;
@@ -100,6 +102,7 @@ public class CharacterSelectionButton : MonoBehaviour {
 		// Killing first keeps an older pop or GoDown tween from fighting this one over Y.
 		if (popTweener != null)
 			popTweener.Kill ();
+		isAnimating = false;
 
         if (originalCharacter != null)
         {
@@ -121,6 +124,7 @@ public class CharacterSelectionButton : MonoBehaviour {
 	public void GoDown(){
 		if (popTweener != null)
 			popTweener.Kill ();
+		isAnimating = false;
 
         popTweener = view.transform.DOLocalMoveY(hiddenVerticalPosition, 0.5f).SetEase(Ease.OutExpo);
 	}

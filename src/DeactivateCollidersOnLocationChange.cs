@@ -33,4 +33,9 @@ public class DeactivateCollidersOnLocationChange : MonoBehaviour
 
         yield return new WaitForSeconds(2f);
     }
+
+    private void OnDestroy()
+    {
+        MessageKit.RemoveObserver(GameDelegate.kMessageLocationChanged, ToggleCollidersOnLocationChange);
+    }
 }

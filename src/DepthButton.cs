@@ -79,6 +79,13 @@ public class DepthButton : MonoBehaviour, IPointerClickHandler {
 		MessageKit.AddObserver(50002, OnFinishedTransition);
 	}
 
+	private void OnDestroy()
+	{
+		Singleton<GameManager>.instance.gameStateChanged -= OnGameStateChanged;
+		MessageKit.RemoveObserver(50001, OnLocationChanging);
+		MessageKit.RemoveObserver(50002, OnFinishedTransition);
+	}
+
 	private void Update()
 	{
 		// The arrow bobs along z by AmplitudeZ. Its x and y are reset to 0 and 0.05 every frame.

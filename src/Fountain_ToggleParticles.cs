@@ -91,4 +91,9 @@ public class Fountain_ToggleParticles : MonoBehaviour, IPointerClickHandler, IEv
         SetSound(true);
         MessageKit.AddObserver(50001, OnSceneChange);
 	}
+
+    private void OnDestroy()
+    {
+        MessageKit.RemoveObserver(50001, OnSceneChange);
+    }
 }

@@ -466,4 +466,9 @@ public class InteractableDragAndDrop : MonoBehaviour, IBeginDragHandler, IDragHa
     {
         GameManager.instance.gameStateChanged += OnGameStateChanged;
     }
+
+    void OnDestroy()
+    {
+        GameManager.instance.gameStateChanged -= OnGameStateChanged;
+    }
 }

@@ -49,4 +49,8 @@ public class LocationGarbageDispatcher : MonoBehaviour {
             garbageObjects[i].gameObject.SetActive(false);
         }
     }
+
+    void OnDestroy() {
+        CalviLioKit.MessageKit.RemoveObserver(50001, OnLocationChanged);
+    }
 }

@@ -171,6 +171,7 @@ public class PedestrianIntro : MonoBehaviour
     private void OnDestroy()
     {
         MessageKit.RemoveObserver(50001, OnLocationChanged);
+        GameManager.instance.gameStateChanged -= OnGameStateChanged;
     }
 
     private void Start()

@@ -183,10 +183,9 @@ public class ReceiverCollector : MonoBehaviour, IDragAndDropEvents
                 interactable.transform.SetParent(startingGroup);
             }
         }
-        else
+        else if (interactable.cluster != null)
         {
-            // An empty bag also returns to its cluster, and this branch expects
-            // interactable.cluster to be set.
+            // An empty bag also returns to its cluster, when it has one.
             interactable.cluster.AddInteractableToCluster();
             emptyView.gameObject.SetActive(true);
             fullView.gameObject.SetActive(false);

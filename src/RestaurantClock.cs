@@ -76,7 +76,7 @@ public class RestaurantClock : MonoBehaviour, IPointerClickHandler
     {
         minuteHand.DOKill();
         // One minute on the dial, 360 / 60 = 6 degrees per tick.
-        Vector3 newMinuteHandRotation = minuteHand.rotation.eulerAngles - new Vector3(0, 0, 6);
+        Vector3 newMinuteHandRotation = minuteHand.localRotation.eulerAngles - new Vector3(0, 0, 6);
         // Each tick starts the next, so the hand ticks until it is killed.
         minuteHand.DOLocalRotate(newMinuteHandRotation, 1, RotateMode.FastBeyond360).SetEase(Ease.OutElastic).OnComplete(MoveClockMinutes);
     }

@@ -74,7 +74,7 @@ public class RoomController : MonoBehaviour
             else
             {
                 if (doors.Length == 1)
-                    doors[0].DOLocalRotate(new Vector3(0f, 115f, 0f), 0.5f).SetEase(Ease.InOutQuad);
+                    doors[0].DOLocalRotate(new Vector3(0f, doorsRotation, 0f), 0.5f).SetEase(Ease.InOutQuad);
             }
         }
         else
@@ -102,7 +102,7 @@ public class RoomController : MonoBehaviour
             {
                 if (doors.Length == 1)
                 {
-                    doors[0].localRotation = Quaternion.Euler(new Vector3(0f, 115f, 0f));
+                    doors[0].localRotation = Quaternion.Euler(new Vector3(0f, doorsRotation, 0f));
                     doors[0].DOLocalRotate(new Vector3(0f, 0f, 0f), 0.5f).SetDelay(0.5f).SetEase(Ease.InOutQuad);
                 }
             }
