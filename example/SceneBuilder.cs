@@ -382,11 +382,11 @@ public class SceneBuilder
     {
         ReceiverStorable shelf = Make<ReceiverStorable>(name, parent, localPosition);
         Receiver(shelf.gameObject, new Vector3(1.6f, 0.6f, 0.6f));
-        Transform[][] all = places.Select((count, k) => Enumerable.Range(0, count).Select(i => Make(name + k + i, shelf.transform, new Vector3(0.4f * i - 0.6f, 0.1f, 0f)).transform).ToArray()).ToArray();
-        shelf.destinationsBooks = all[0];
-        shelf.destinationsSmall = all[1];
-        shelf.destinationsMedium = all[2];
-        shelf.destinationsBig = all[3];
+        Transform[][] destinations = places.Select((count, k) => Enumerable.Range(0, count).Select(i => Make(name + k + i, shelf.transform, new Vector3(0.4f * i - 0.6f, 0.1f, 0f)).transform).ToArray()).ToArray();
+        shelf.destinationsBooks = destinations[0];
+        shelf.destinationsSmall = destinations[1];
+        shelf.destinationsMedium = destinations[2];
+        shelf.destinationsBig = destinations[3];
         shelf.interactablesStoredOnStart = new InteractableStorable[0];
         return shelf;
     }
@@ -555,14 +555,14 @@ public class SceneBuilder
     public Character MakeCharacter(string name, CharacterType type, Transform parent, Vector3 localPosition)
     {
         bool adult = (type & CharacterType.Any_Adult) != 0;
-        float s = adult ? 1f : 0.7f;
-        Interactable interactable = MakeInteractable(name, parent, localPosition, new Vector3(0.6f, 1.7f * s, 0.4f));
+        float scale = adult ? 1f : 0.7f;
+        Interactable interactable = MakeInteractable(name, parent, localPosition, new Vector3(0.6f, 1.7f * scale, 0.4f));
         Transform view = interactable.transform.Find("View");
         view.gameObject.AddComponent<Animator>();
-        string p = adult ? "Pivot_" : "Pivot_K_";
-        Transform body = Make(p + "Body", view, new Vector3(0f, 0.8f * s, 0f)).transform;
-        Transform head = Make(p + "Head", body, new Vector3(0f, 0.6f * s, 0f)).transform;
-        Transform eyes = Make(p + "Eyes_Normal", head, new Vector3(0f, 0.15f * s, 0.1f)).transform;
+        string prefix = adult ? "Pivot_" : "Pivot_K_";
+        Transform body = Make(prefix + "Body", view, new Vector3(0f, 0.8f * scale, 0f)).transform;
+        Transform head = Make(prefix + "Head", body, new Vector3(0f, 0.6f * scale, 0f)).transform;
+        Transform eyes = Make(prefix + "Eyes_Normal", head, new Vector3(0f, 0.15f * scale, 0.1f)).transform;
         Children(eyes.gameObject, "EyeColor", 3);
         Children(Make("Character_Heads", head), "Head", 3);
         Children(Make("Character_Noses", head), "Nose", 3);
@@ -578,14 +578,14 @@ public class SceneBuilder
         for (int i = 0; i < 2; i++)
         {
             string side = i == 0 ? "_L" : "_R";
-            float x = (i == 0 ? -0.25f : 0.25f) * s;
-            Transform arm = Make(p + "Arm_UP" + side, body, new Vector3(x, 0.55f * s, 0f)).transform;
-            Transform foreArm = Make(p + "Arm_DW" + side, arm, new Vector3(0f, -0.3f * s, 0f)).transform;
+            float x = (i == 0 ? -0.25f : 0.25f) * scale;
+            Transform arm = Make(prefix + "Arm_UP" + side, body, new Vector3(x, 0.55f * scale, 0f)).transform;
+            Transform foreArm = Make(prefix + "Arm_DW" + side, arm, new Vector3(0f, -0.3f * scale, 0f)).transform;
             Children(Make("Character_Hands" + side, foreArm), "Hand", 3);
-            hands[i] = Make("Hand_Pivot" + side, foreArm, new Vector3(0f, -0.25f * s, 0f)).transform;
+            hands[i] = Make("Hand_Pivot" + side, foreArm, new Vector3(0f, -0.25f * scale, 0f)).transform;
             Make("Character_Default_Sleeve" + side, arm);
-            Transform leg = Make(p + "Leg_UP" + side, view, new Vector3(x / 2f, 0.8f * s, 0f)).transform;
-            Transform lowerLeg = Make(p + "Leg_DW" + side, leg, new Vector3(0f, -0.4f * s, 0f)).transform;
+            Transform leg = Make(prefix + "Leg_UP" + side, view, new Vector3(x / 2f, 0.8f * scale, 0f)).transform;
+            Transform lowerLeg = Make(prefix + "Leg_DW" + side, leg, new Vector3(0f, -0.4f * scale, 0f)).transform;
             Children(Make("Character_Legs" + side, lowerLeg), "Leg", 3);
             Make("Character_Default_LegShorts" + side, leg);
         }
@@ -597,7 +597,7 @@ public class SceneBuilder
         character.LeftHandPivot = hands[0];
         character.RightHandPivot = hands[1];
         character.BodyPivot = body;
-        character.mouthPivot = Make("Mouth_Pivot", head, new Vector3(0f, 0.05f * s, 0.15f)).transform;
+        character.mouthPivot = Make("Mouth_Pivot", head, new Vector3(0f, 0.05f * scale, 0.15f)).transform;
         character.LeftHandTouchDetector = Detector(character, CharacterBodyPart.LeftArm, "LeftHand", hands[0]);
         character.RightHandTouchDetector = Detector(character, CharacterBodyPart.RightArm, "RightHand", hands[1]);
         character.HeadTouchDetector = Detector(character, CharacterBodyPart.Head, "Head", head);

@@ -6,7 +6,7 @@ using UnityStandardAssets.ImageEffects;
 using Xunit;
 
 /// <summary>
-/// Jobs 11 (the character dock) and 21 (buying the full version), driven through touches, frames
+/// The character dock and buying the full version, driven through touches, frames
 /// and the scene's buttons.
 /// </summary>
 public class DockAndPurchaseTests
@@ -42,7 +42,7 @@ public class DockAndPurchaseTests
         }
     }
 
-    static Character C(string name) => SceneBuilder.Find(name).GetComponent<Character>();
+    static Character CharacterNamed(string name) => SceneBuilder.Find(name).GetComponent<Character>();
 
     static GameObject Touch(Character c) => c.selectionButton.touchDetector.gameObject;
 
@@ -89,7 +89,7 @@ public class DockAndPurchaseTests
     public void Dock_TapOpensWithTheAbsentCharactersAndTapCloses()
     {
         Play(s => { Extra(s, "Grandpa"); Extra(s, "Locked", false); });
-        Character grandpa = C("Grandpa"), locked = C("Locked");
+        Character grandpa = CharacterNamed("Grandpa"), locked = CharacterNamed("Locked");
 
         Assert.True(Host.Tap(b.dockSlider.gameObject));
         Assert.True(Played("OpenWindow"));
@@ -138,7 +138,7 @@ public class DockAndPurchaseTests
     public void Dock_ScrollsPastFiveButtonsSnapsToSlotsAndArrowsScroll()
     {
         Play(Extras);
-        Character extra = C("Extra2");
+        Character extra = CharacterNamed("Extra2");
         GameObject left = b.dock.leftCharacterArrow, right = b.dock.rightCharacterArrow;
 
         // Three buttons do not scroll.
@@ -253,7 +253,7 @@ public class DockAndPurchaseTests
         Assert.False(b.gameManager.appDefinition.isFullVersion);
         Assert.True(buy.activeSelf);
         TapAndWait(b.dockSlider.gameObject);
-        Assert.False(C("Locked").selectionButton.gameObject.activeSelf);
+        Assert.False(CharacterNamed("Locked").selectionButton.gameObject.activeSelf);
     }
 
     [Fact]
@@ -269,7 +269,7 @@ public class DockAndPurchaseTests
         Host.Wait(1f);
 
         TapAndWait(b.dockSlider.gameObject);
-        AssertRaised(C("Locked"));
+        AssertRaised(CharacterNamed("Locked"));
     }
 
     [Fact]

@@ -6,13 +6,13 @@ using static OutfitType;
 using static StyleType;
 
 /// <summary>
-/// Jobs 8 to 10: dress and racks, salon tools, seats.
+/// Dress and racks, salon tools, seats.
 /// </summary>
 public class DressSalonSeatTests
 {
     static Transform Items(SceneBuilder s) => s.outdoorRooms[3].transform.Find("Interactables");
-    static GameObject T(Component c) => SceneBuilder.TouchTarget(c.gameObject);
-    static GameObject Go(string name) => SceneBuilder.Find(name);
+    static GameObject Touch(Component c) => SceneBuilder.TouchTarget(c.gameObject);
+    static GameObject Find(string name) => SceneBuilder.Find(name);
     static Transform Kit => GameManager.instance.transform;
     static int Sounds(string clip) => Kit.Cast<Transform>().Count(t => t.name == clip);
     static Transform Part(Component c, string name) => c.GetComponentsInChildren<Transform>(true).First(t => t.name == name);
@@ -65,7 +65,7 @@ public class DressSalonSeatTests
     }
 
     [Fact]
-    public void Job8_DressingACharacterHangsWhatItReplacesOnARack()
+    public void DressingACharacterHangsWhatItReplacesOnARack()
     {
         SceneBuilder s = SceneBuilder.BuildStart(false);
         InteractableClothes sweater = Clothes(s, "Sweater", -0.5f, Sweater, Adult_Female | Kid_Female);
@@ -73,7 +73,7 @@ public class DressSalonSeatTests
         Character mother = s.mother;
         InteractableClothes dress = mother.characterLook.characterClothesTop;
         mother.GetComponentInChildren<Animator>().stateLengths["Dress"] = 2f;
-        Drop(T(sweater), T(mother));
+        Drop(Touch(sweater), Touch(mother));
         Assert.True(mother.characterLook.characterClothesTop == sweater && !sweater.gameObject.activeSelf);
         Assert.True(Pool(Sweater).bodyUp.parent == mother.BodyPivot && Pool(Sweater).sleeveRight.parent.name == "Pivot_Arm_UP_R");
         Assert.Equal(Pool(Dress).transform, Pool(Dress).pelvis.parent);
@@ -87,9 +87,9 @@ public class DressSalonSeatTests
         Host.Wait(0.8f);
         Assert.True(!mother.GetComponent<Interactable>().GetBusy() && Pose(mother) == "Idle");
 
-        Host.Tap(Go("Enter3"));
+        Host.Tap(Find("Enter3"));
         Host.Wait(2f);
-        GameObject touch = Go("AdultRackTouch"), kidRack = Go("KidRackTouch");
+        GameObject touch = Find("AdultRackTouch"), kidRack = Find("KidRackTouch");
         Hover(touch, kidRack, 6);
         Assert.True(!touch.activeSelf && dress.interactable.dragAndDrop.IsDragging && !dress.isStored);
         Glide(Host.ScreenPoint(touch), kidRack);
@@ -101,7 +101,7 @@ public class DressSalonSeatTests
 
     // Kids' clothes hang on kids' racks first, others on the adults' (one slot), then the other.
     [Fact]
-    public void Job8_TypesLayersAndRacksDecideWhatIsWornAndWhereItHangs()
+    public void TypesLayersAndRacksDecideWhatIsWornAndWhereItHangs()
     {
         SceneBuilder s = SceneBuilder.BuildStart(false);
         s.bench.allowAnimationChanges = false;
@@ -113,12 +113,12 @@ public class DressSalonSeatTests
         CharacterLook look = s.father.characterLook;
         InteractableClothes shirt = look.characterClothesTop, trousers = look.characterClothesBottom, skirt = s.daughter.characterLook.characterClothesBottom;
 
-        Drop(T(kids), T(s.father));
+        Drop(Touch(kids), Touch(s.father));
         Assert.Same(trousers, look.characterClothesBottom);
-        Drop(T(kids), T(s.daughter));
+        Drop(Touch(kids), Touch(s.daughter));
         Assert.True(s.daughter.characterLook.characterClothesBottom == kids && skirt.transform.parent == s.kidRack.storedClothesGroup);
 
-        Drop(T(gown), T(s.father));
+        Drop(Touch(gown), Touch(s.father));
         Assert.True(look.characterClothesTop == gown && look.characterClothesBottom == null);
         Assert.False(On(look, "Character_Default_Shirt") || On(look, "Character_Default_Shorts"));
         Assert.Equal(Pool(Trousers).transform, Pool(Trousers).legDownLeft.parent);
@@ -126,14 +126,14 @@ public class DressSalonSeatTests
         Host.Wait(0.6f);
         Assert.True(Pose(look) == "SitDown" && Sounds("FatherChangeClothes") == 0);
 
-        Drop(T(shorts), T(s.father));
+        Drop(Touch(shorts), Touch(s.father));
         Assert.True(look.characterClothesTop == null && look.characterClothesBottom == shorts && On(look, "Character_Default_Shirt"));
         Assert.Equal(s.kidRack.storedClothesGroup, gown.transform.parent);
     }
 
     // The mother starts with a hat that hides hair: haircuts show VisibleWithHat till it is off.
     [Fact]
-    public void Job9_StyleToolHeldOverACharacterChangesItEachSecond()
+    public void StyleToolHeldOverACharacterChangesItEachSecond()
     {
         SceneBuilder s = SceneBuilder.BuildStart(false);
         ChangeStyle style = Styler(s, Haircut);
@@ -155,7 +155,7 @@ public class DressSalonSeatTests
         s.Play();
         Assert.True(Shown(s.mother, "AdultHairs") == 12 && hatLook(12));
 
-        Hover(T(style), T(s.mother));
+        Hover(Touch(style), Touch(s.mother));
         Host.Wait(0.8f);
         Assert.Equal(2, Shown(s.mother, "AdultHairs"));
         Assert.True(s.effects.successParticles.isPlaying && Sounds("OnSuccess") == 1);
@@ -165,7 +165,7 @@ public class DressSalonSeatTests
         Host.Release();
         Host.Wait(1.2f);
         Assert.True(Shown(s.mother, "AdultHairs") == 7 && hatLook(7));
-        Drop(s.mother.HeadTouchDetector.gameObject, Go("Enter3"));
+        Drop(s.mother.HeadTouchDetector.gameObject, Find("Enter3"));
         Assert.True(s.mother.HeadInteractable == null && On(hairs.GetChild(7), "HideWithHat"));
     }
 
@@ -177,17 +177,17 @@ public class DressSalonSeatTests
     [InlineData(Beard, "Mother", "AdultHairs", 12, 12, 0)]
     [InlineData(SkinColor, "Son", "Character_Heads", 0, 1, 1)]
     [InlineData(Haircut, "Rex", "KidHairs", -1, -1, 0)]
-    public void Job9_StyleToolDroppedAppliesOnceAndGoesBack(StyleType type, string who, string group, int before, int after, int successes)
+    public void StyleToolDroppedAppliesOnceAndGoesBack(StyleType type, string who, string group, int before, int after, int successes)
     {
         SceneBuilder s = SceneBuilder.BuildStart(false);
         ChangeStyle style = Styler(s, type);
         s.MakeCharacter("Rex", Dog, Items(s), new Vector3(-3.8f, 0f, 2f));
         s.Play();
-        Character character = Go(who).GetComponent<Character>();
+        Character character = Find(who).GetComponent<Character>();
         Vector3 start = style.transform.position;
         Assert.Equal(before, Shown(character, group));
 
-        Drop(T(style), T(character));
+        Drop(Touch(style), Touch(character));
         Assert.Equal(successes, Sounds("OnSuccess"));
         Host.Wait(0.5f);
         Assert.Equal(after, Shown(character, group));
@@ -196,7 +196,7 @@ public class DressSalonSeatTests
     }
 
     [Fact]
-    public void Job9_ToolsPlayTheirSoundsAndParticlesWhileDragged()
+    public void ToolsPlayTheirSoundsAndParticlesWhileDragged()
     {
         SceneBuilder s = SceneBuilder.BuildStart(false);
         Brush brush = Tool<Brush>(s, "Brush", -1f);
@@ -210,15 +210,15 @@ public class DressSalonSeatTests
         GachaWhistle whistle = Tool<GachaWhistle>(s, "Whistle", -1.5f);
         SetSurpriseEyes eyes = Tool<SetSurpriseEyes>(s, "Surprise", 1.5f);
         s.Play();
-        GameObject away = Go("Enter3");
+        GameObject away = Find("Enter3");
 
-        Hover(T(brush), away);
+        Hover(Touch(brush), away);
         Host.Wait(2f);
         Assert.InRange(Sounds("hairBrush"), 2, 3);
         Host.Release();
         foreach ((Component tool, string clip, GameObject particles) in new (Component, string, GameObject)[] { (dryer, "HairDryer", dryer.Particles), (phone, "PhoneConversation", phone.Particles) })
         {
-            Hover(T(tool), away);
+            Hover(Touch(tool), away);
             Host.Wait(1.5f);
             Assert.True(particles.activeSelf && Kit.Find(clip).GetComponent<AudioSource>().isPlaying);
             Host.Release();
@@ -226,12 +226,12 @@ public class DressSalonSeatTests
             Assert.False(particles.activeSelf || Sounds(clip) > 0);
         }
 
-        Hover(T(whistle), T(s.mother));
+        Hover(Touch(whistle), Touch(s.mother));
         Host.Wait(0.5f);
         Assert.Equal(1, Sounds("gachaWhistle"));
         Host.Release();
 
-        Hover(T(eyes), T(s.mother));
+        Hover(Touch(eyes), Touch(s.mother));
         Assert.True(On(s.mother, "MotherEyesSurprise") && !On(s.mother, "Pivot_Eyes_Normal"));
         Glide(Host.ScreenPoint(s.mother.gameObject), away);
         Assert.True(!On(s.mother, "MotherEyesSurprise") && On(s.mother, "Pivot_Eyes_Normal"));
@@ -239,39 +239,39 @@ public class DressSalonSeatTests
     }
 
     [Fact]
-    public void Job10_ASeatHoldsOneCharacterOfItsTypesAndLetsItBeDraggedOff()
+    public void ASeatHoldsOneCharacterOfItsTypesAndLetsItBeDraggedOff()
     {
         SceneBuilder s = SceneBuilder.BuildStart(false);
         CashRegister register = s.MakeCashRegister("Till", Items(s).parent, new Vector3(0.3f, 0f, 4.5f));
         CaptureCharacter seat = register.GetComponent<CaptureCharacter>();
         seat.adultPositionWhenCaptured = new Vector3(0f, 0.5f, 0.1f);
         seat.adultRotationWhenCaptured = new Vector3(0f, 90f, 0f);
-        Collider2D drawerTouch = Go("TillDrawerTouch").GetComponent<Collider2D>();
+        Collider2D drawerTouch = Find("TillDrawerTouch").GetComponent<Collider2D>();
         s.Load();
         Host.Step();
         Assert.True(s.son.GetCaptor() == s.kidBench && Sounds("OnCharacterCaptured") == 0);
         s.Play();
         Character mother = s.mother;
-        GameObject touch = Go("TillTouch");
+        GameObject touch = Find("TillTouch");
 
-        Drop(Go("KidBenchTouch"), touch);
+        Drop(Find("KidBenchTouch"), touch);
         Assert.True(s.son.GetCaptor() == null && !seat.isSomeoneCaptured);
-        Drop(T(mother), touch);
+        Drop(Touch(mother), touch);
         Assert.Same(seat, mother.GetCaptor());
         Assert.True(mother.transform.parent == seat.transform && mother.transform.localPosition == seat.adultPositionWhenCaptured);
         Assert.Equal(90f, mother.transform.Find("View").localEulerAngles.y, 3);
         Assert.Equal("SitDown", Pose(mother));
         Assert.True(On(mother, "MotherEyesSmile") && On(mother, "MotherMouth") && !On(mother, "Pivot_Eyes_Normal"));
-        Assert.False(!mother.GetComponent<Rigidbody>().isKinematic || mother.HeadTouchDetector.enabled || T(mother).GetComponent<Collider2D>().enabled);
+        Assert.False(!mother.GetComponent<Rigidbody>().isKinematic || mother.HeadTouchDetector.enabled || Touch(mother).GetComponent<Collider2D>().enabled);
         Assert.True(touch.GetComponent<Collider2D>().enabled && !drawerTouch.enabled);
         Assert.Equal(1, Sounds("OnCharacterCaptured"));
-        Drop(Go("BenchTouch"), touch);
+        Drop(Find("BenchTouch"), touch);
         Assert.True(s.father.GetCaptor() == null && mother.GetCaptor() == seat);
 
         Assert.True(Host.Tap(touch));
         Host.Wait(0.4f);
         Assert.Equal(-0.5f, register.cashRegisterDrawer.localPosition.z, 3);
-        Hover(touch, Go("Enter3"));
+        Hover(touch, Find("Enter3"));
         Assert.Null(mother.GetCaptor());
         Assert.True(mother.GetComponentInChildren<InteractableDragAndDrop>().IsDragging && mother.transform.position.y > 1f);
         Assert.True(drawerTouch.enabled && !touch.GetComponent<Collider2D>().enabled);

@@ -5,7 +5,7 @@ using Xunit;
 using static Xunit.Assert;
 
 /// <summary>
-/// Jobs 4 (drag and drop beyond the first test), 5 (hold and wear), 6 (feed), 7 (drink and refill).
+/// Drag and drop beyond the first test, hold and wear, feed, drink and refill.
 /// </summary>
 public class HoldFeedDrinkTests
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 16 to 18: money, shop machines, restaurant; built in Outdoor3 clear of the characters.</summary>
+/// <summary>Money, shop machines, restaurant; built in Outdoor3 clear of the characters.</summary>
 public class ShopTests
 {
     SceneBuilder b;
@@ -22,7 +22,7 @@ public class ShopTests
 
     static bool Played(string clip) => GameManager.instance.transform.Find(clip) != null;
 
-    static GameObject Go(string name) => SceneBuilder.Find(name);
+    static GameObject Find(string name) => SceneBuilder.Find(name);
 
     static void Near(Vector3 e, Vector3 a) => Assert.InRange(Vector3.Distance(e, a), 0f, 0.01f);
 
@@ -33,7 +33,7 @@ public class ShopTests
         return b.Make<T>(name, room, new Vector3(x, 0f, 5.5f));
     }
 
-    Interactable Item(string name, Vector3 local, Transform parent = null, InteractableType type = 0)
+    Interactable Item(string name, Vector3 local, Transform parent = null, InteractableType type = InteractableType.None)
     {
         return b.MakeInteractable(name, parent ?? room.Find("Interactables"), local, new Vector3(0.3f, 0.2f, 0.1f), type);
     }
@@ -79,14 +79,14 @@ public class ShopTests
     }
 
     [Fact]
-    public void Job16_AtmBillPaysAtTheRegister()
+    public void AtmBillPaysAtTheRegister()
     {
         BuildMoney(1);
         b.Play();
         Character cashier = b.father.IsCaptured ? b.mother : b.father;
         Interactable body = cashier.GetComponent<Interactable>();
         Drop(cashier, register);
-        GameObject bill = Go("Bill0");
+        GameObject bill = Find("Bill0");
         Host.Tap(atm.gameObject);
         Assert.True(bill.activeSelf && b.effects.tapParticles.isPlaying && Played("GenericButton") && Played("onTapOnAtm"));
         Host.Wait(0.7f);
@@ -110,7 +110,7 @@ public class ShopTests
         Interactable plain = Item("Plain", new Vector3(-3f, 0f, 6f));
         Interactable money = Item("Money", new Vector3(-2f, 0f, 6.5f), null, InteractableType.CashRegisterMoney);
         b.Play();
-        GameObject bill0 = Go("Bill0"), bill1 = Go("Bill1");
+        GameObject bill0 = Find("Bill0"), bill1 = Find("Bill1");
         Host.Tap(atm.gameObject);
         Host.Wait(0.7f);
         Host.Tap(atm.gameObject);
@@ -137,7 +137,7 @@ public class ShopTests
         Character cashier = b.father.IsCaptured ? b.mother : b.father;
         Drop(cashier, register);
         Assert.False(Host.Tap(drawerTouch));
-        DragOff(Go("RegisterTouch").transform);
+        DragOff(Find("RegisterTouch").transform);
         Assert.True(cashier.transform.parent != register.transform && Host.Tap(drawerTouch));
     }
 
@@ -174,7 +174,7 @@ public class ShopTests
     int Price() => System.Array.FindIndex(reader.priceObjects, p => p.activeSelf);
 
     [Fact]
-    public void Job17_ReaderCurtainAndGachapon()
+    public void ReaderCurtainAndGachapon()
     {
         BuildShop(2, 2);
         Interactable plain = Item("Plain", new Vector3(1f, 0f, 6.5f));
@@ -182,12 +182,12 @@ public class ShopTests
         int last = -1;
         for (int i = 0; i < 6; i++)
         {
-            Drop(Go("Item" + i % 2).transform, reader);
+            Drop(Find("Item" + i % 2).transform, reader);
             Assert.NotEqual(last, last = Price());
         }
         Assert.True(Played("barcodeReader") && reader.priceObjects.Count(p => p.activeSelf) == 1);
         Host.Wait(1f);
-        Drop(Go("Item1").transform, reader);
+        Drop(Find("Item1").transform, reader);
         Drop(plain, reader);
         Assert.True(Price() == last && !Played("barcodeReader"));
 
@@ -208,10 +208,10 @@ public class ShopTests
         Host.Tap(tapArea.gameObject);
         Assert.False(b.daughter.IsCaptured || touch.enabled);
 
-        GameObject capsule = Go("Capsule1"), toy = Go("Toy1");
+        GameObject capsule = Find("Capsule1"), toy = Find("Toy1");
         Host.Tap(gachapon.gameObject);
         Host.Tap(gachapon.gameObject);
-        Assert.True(capsule.activeSelf && !Go("Capsule0").activeSelf && !gachapon.balls[1].activeSelf);
+        Assert.True(capsule.activeSelf && !Find("Capsule0").activeSelf && !gachapon.balls[1].activeSelf);
         Host.Step();
         Assert.True(capsule.transform.parent.name == "Interactables" && capsule.GetComponent<Rigidbody>().velocity.y > 1f && !toy.activeSelf);
         Host.Tap(capsule.transform.Find("TouchDetector").gameObject);
@@ -220,7 +220,7 @@ public class ShopTests
         Host.Tap(gachapon.gameObject);
         Host.Wait(1.1f);
         Host.Tap(gachapon.gameObject);
-        Assert.True(Go("Capsule0").activeSelf && !Played("GenericButton"));
+        Assert.True(Find("Capsule0").activeSelf && !Played("GenericButton"));
     }
 
     /// <summary>Kitchen, slots Slot0.. storing plates Plate0.., a bin, the clock.</summary>
@@ -251,7 +251,7 @@ public class ShopTests
     Vector3 Place(float x) => kitchen.transform.position + new Vector3(x, 0f, 0f);
 
     [Fact]
-    public void Job18_PlatesSlotsKitchenAndClock()
+    public void PlatesSlotsKitchenAndClock()
     {
         BuildRestaurant(1);
         b.Play();
@@ -268,7 +268,7 @@ public class ShopTests
         Host.Wait(0.2f);
         Assert.Same(plate.gameObject, slots[0].plateStored.gameObject);
 
-        GameObject touch = Go("ClockTouch");
+        GameObject touch = Find("ClockTouch");
         Assert.True(Host.Tap(touch) && Played("clock"));
         Host.Wait(1f);
         Assert.False(Host.Tap(touch));

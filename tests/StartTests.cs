@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 1, the start from the title to play, and the first drag and drop job: an item into a bin.
+/// The start from the title to play, and the first drag and drop: an item into a bin.
 /// </summary>
 public class StartTests
 {

@@ -4,7 +4,7 @@ using Xunit;
 using static StorableSize;
 
 /// <summary>
-/// Jobs 12 to 15 in Outdoor3 (origin (0, 0, -12)): items on the floor at z -10, receivers at z -9.
+/// Shelves, stacks, the bag and bins in Outdoor3 (origin (0, 0, -12)): items on the floor at z -10, receivers at z -9.
 /// </summary>
 public class StorageTests
 {
@@ -12,9 +12,9 @@ public class StorageTests
     Transform Room => s.outdoorRooms[3].transform;
     static readonly Vector2 aside = new Vector2(1000f, 150f);
     static Vector2 Smoke => Camera.main.WorldToScreenPoint(EffectsController.instance.smokeParticles.transform.position);
-    static GameObject T(Component c) => SceneBuilder.TouchTarget(c.gameObject);
-    static Vector2 P(Component c) => Host.ScreenPoint(c.gameObject);
-    static void DragTo(Component item, Component over) => Swipe(T(item), P(over));
+    static GameObject Touch(Component c) => SceneBuilder.TouchTarget(c.gameObject);
+    static Vector2 Point(Component c) => Host.ScreenPoint(c.gameObject);
+    static void DragTo(Component item, Component over) => Swipe(Touch(item), Point(over));
     static int Heard(string clip) => GameManager.instance.transform.Cast<Transform>().Count(t => t.name == clip);
     static bool Up(Component c) => c.gameObject.activeSelf;
     static bool[] On(params Component[] parts) => parts.Select(Up).ToArray();
@@ -62,7 +62,7 @@ public class StorageTests
     Trash Bin(float x, bool metal, Transform room = null) => s.MakeBin("Bin" + x, room ?? Room, new Vector3(x, 0f, 3f), metal);
 
     [Fact]
-    public void Job12_ShelvesStoreBySizeBehindDoorsAndWeigh()
+    public void ShelvesStoreBySizeBehindDoorsAndWeigh()
     {
         ReceiverStorable shelf = Shelf("Shelf", -3.2f, 0, 0, 3, 0), mixed = Shelf("Mixed", -1.1f, 2, 2, 2, 2), wide = Shelf("Wide", 1.1f, 0, 0, 0, 2), only = Shelf("Only", 3.3f, 0, 0, 0, 2);
         (mixed.useDestinationRotation, wide.allowExtraLarge, only.useRestrictions, only.allowedType) = (true, true, true, InteractableType.Clothes);
@@ -92,11 +92,11 @@ public class StorageTests
         Turned(new Vector3(-35f, -180f, -80f), scale.scaleHand);
         Tap(door, 0.4f);
         Assert.False(shelf.gameObject.activeSelf || door.transform.localPosition != door.ColliderPositionClosed);
-        Swipe(T(a), aside);
+        Swipe(Touch(a), aside);
         Tap(door, 0.6f);
         Assert.Equal(stored, a.transform.position);
-        Vector2 p = Host.ScreenPoint(T(a)) + Vector2.up * 30f;
-        Host.Press(T(a));
+        Vector2 p = Host.ScreenPoint(Touch(a)) + Vector2.up * 30f;
+        Host.Press(Touch(a));
         Host.MoveTo(p);
         Near(Vector3.MoveTowards(stored, Camera.main.transform.position, 2f), a.transform.position);
         Glide(p, aside);
@@ -107,7 +107,7 @@ public class StorageTests
     }
 
     [Fact]
-    public void Job13_StackHandsOutTakesBackAndMindsItsSlidingDoors()
+    public void StackHandsOutTakesBackAndMindsItsSlidingDoors()
     {
         var stack = s.MakeStack("Stack", Room, new Vector3(-2f, 0f, 3f), 1, 2);
         var view = stack.gameObject.AddComponent<ClusterViewUpdate>();
@@ -142,7 +142,7 @@ public class StorageTests
     }
 
     [Fact]
-    public void Job13_VendingMachineDropsOneBottleAtATime()
+    public void VendingMachineDropsOneBottleAtATime()
     {
         var machine = s.MakeVendingMachine("Vending", Room, Vector3.right * 2f, 2);
         Transform view = SceneBuilder.Find("VendingView").transform;
@@ -168,7 +168,7 @@ public class StorageTests
     }
 
     [Fact]
-    public void Job14_BagInAGiftCollectsAndSpills()
+    public void BagInAGiftCollectsAndSpills()
     {
         var stack = s.MakeStack("BagStack", Room, new Vector3(0f, 0f, 3f), 0, 2);
         var bag = s.MakeBag("Bag", Room.Find("Interactables"), new Vector3(-2f, 0f, 2f), 2, stack);
@@ -190,7 +190,7 @@ public class StorageTests
 
         Host.Wait(1f);
         Vector2 at = Camera.main.WorldToScreenPoint(bag.transform.position);
-        Host.Tap(T(owner));
+        Host.Tap(Touch(owner));
         Host.Step();
         Assert.True(toys.All(toy => toy.transform.parent == plain.transform.parent && toy.interactable.rigidbody.velocity.y > 1f));
         Assert.True(owner.cluster.IsInCluster && !owner.gameObject.activeSelf && !counter.isGiftOnCounter && Heard("onOpenBag") == 1);
@@ -198,7 +198,7 @@ public class StorageTests
     }
 
     [Fact]
-    public void Job15_BinsOpenSmokeAndTakeEachItemItsWay()
+    public void BinsOpenSmokeAndTakeEachItemItsWay()
     {
         Trash metal = Bin(-3.2f, true), plastic = Bin(2.5f, false);
         var stack = s.MakeStack("Cups", Room, new Vector3(-1.5f, 0f, 3f), 2, 3);
@@ -212,11 +212,11 @@ public class StorageTests
         loose.gameObject.AddComponent<InteractableCluster>();
         loose.gameObject.AddComponent<BackToClusterOnDispose>().clusterOnDispose = stack;
         s.Play();
-        Host.Press(T(can));
-        Glide(P(can), P(metal), false);
-        Glide(P(metal), P(plastic));
+        Host.Press(Touch(can));
+        Glide(Point(can), Point(metal), false);
+        Glide(Point(metal), Point(plastic));
         Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { "openMetalicBin", "closeMetalicBin", "openPlasticBin", "closePlasticBin" }.Select(Heard));
-        Near(P(plastic) + Vector2.up * 100f, Smoke);
+        Near(Point(plastic) + Vector2.up * 100f, Smoke);
 
         float[] delays = new float[4];
         for (int n = 0; n < 4; n++)
@@ -227,7 +227,7 @@ public class StorageTests
                 delays[n] = view.gameObject.activeSelf ? delays[n] : Time.time - (hidden = hidden > 0f ? hidden : Time.time);
             }
             Assert.True(most > 1.05f && delays[n] <= 0.5f);
-            Host.Drag(T(can), plastic.gameObject);
+            Host.Drag(Touch(can), plastic.gameObject);
         }
         Assert.True(delays.Distinct().Count() > 2);
 

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 2 (walk the street), 3 (enter and leave a building) and 22 (ambient props).
+/// Walk the street, enter and leave a building, and the ambient props.
 /// </summary>
 public class StreetTests
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 19 and 20: toys that answer a tap, toys that act after a drop, tools that act while dragged.
+/// Toys that answer a tap, toys that act after a drop, tools that act while dragged.
 /// </summary>
 public class ToyTests
 {
@@ -81,7 +81,7 @@ public class ToyTests
     }
 
     [Fact]
-    public void Job19_ParkAndStreetToysAnswerATap()
+    public void ParkAndStreetToysAnswerATap()
     {
         SceneBuilder s = BuildPark();
         Assert.True(Tap("Sink") && Tap("Soap") && Tap("Speaker"));
@@ -224,7 +224,7 @@ public class ToyTests
     }
 
     [Fact]
-    public void Job20_DroppedTruckRestsThenSpinsTiltsItsBoxAndIsFreeAgain()
+    public void DroppedTruckRestsThenSpinsTiltsItsBoxAndIsFreeAgain()
     {
         Interactable truck = DropToy("Truck");
         Transform view = truck.view.transform, box = Find("TruckPart").transform;
