@@ -6,7 +6,7 @@ public class BarcodeReader : MonoBehaviour, IDragAndDropEvents
     public GameObject[] priceObjects;
     private Vector3 screenPosition;
     private Interactable lastInteractable;
-    private int randomNum = -1;
+    private int lastPriceIndex = -1;
 
     public void OnDragExit(Interactable interactable) { }
 
@@ -25,17 +25,17 @@ public class BarcodeReader : MonoBehaviour, IDragAndDropEvents
             screenPosition = Camera.main.WorldToScreenPoint(transform.position);
             EffectsController.instance.ShowTapParticles(screenPosition);
             HidePrices();
-            var randomNum = 0;
+            var priceIndex = 0;
             // Draw again until the index differs from the last one, so back-to-back scans never
             // show the same price. Indices run 0 to 2, so priceObjects needs at least three
             // entries.
             while (true)
             {
-                randomNum = Random.Range(0, 3);
-                if (randomNum != this.randomNum)
+                priceIndex = Random.Range(0, 3);
+                if (priceIndex != this.lastPriceIndex)
                 {
-                    this.randomNum = randomNum;
-                    priceObjects[randomNum].SetActive(true);
+                    this.lastPriceIndex = priceIndex;
+                    priceObjects[priceIndex].SetActive(true);
                     GameManager.instance.soundKit.PlayClip(SceneSound.instance.barcodeReader);
                     break;
                 }

@@ -24,7 +24,7 @@ public class Brush : MonoBehaviour, IWhileDragAndDropEvents
 		this.View.localRotation = Quaternion.Euler(this.startRotation);
 		// The loop never ends. OnStepComplete fires every 0.4 s half-swing, so a brush sound plays
 		// on each swing.
-		this.rotateTween = ShortcutExtensions.DOLocalRotate(this.View, this.endRotation, 0.4f, RotateMode.Fast).SetEase(Ease.InOutExpo).SetLoops(-1, LoopType.Yoyo).OnStepComplete(new TweenCallback(this.PlayBrushSound));
+		this.rotateTween = this.View.DOLocalRotate(this.endRotation, 0.4f, RotateMode.Fast).SetEase(Ease.InOutExpo).SetLoops(-1, LoopType.Yoyo).OnStepComplete(this.PlayBrushSound);
 	}
 
 	public void OnDrop(bool isCaptured)
@@ -33,7 +33,7 @@ public class Brush : MonoBehaviour, IWhileDragAndDropEvents
 		{
 			this.rotateTween.Kill(false);
 		}
-		this.rotateTween = ShortcutExtensions.DOLocalRotate(this.View, Vector3.zero, 0.2f, RotateMode.Fast).SetEase(Ease.OutQuad);
+		this.rotateTween = this.View.DOLocalRotate(Vector3.zero, 0.2f, RotateMode.Fast).SetEase(Ease.OutQuad);
 	}
 
 	private void PlayBrushSound()

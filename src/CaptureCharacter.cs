@@ -75,7 +75,7 @@ public class CaptureCharacter : MonoBehaviour, IDragAndDropEvents
 		
 		// A character qualifies when its type shares at least one bit with the characterType
 		// filter. A filter of zero accepts nobody.
-		bool isSuitableType =  interactable.character != null && (((int)interactable.character.CharacterType) & ((int)characterType)) > 0;
+		bool isSuitableType =  interactable.character != null && (interactable.character.CharacterType & characterType) > 0;
 		
 		if(interactable.character != null && isSomeoneCaptured == false && isSuitableType ){
 			
@@ -88,7 +88,7 @@ public class CaptureCharacter : MonoBehaviour, IDragAndDropEvents
 	
 	public void OnDragExit( Interactable interactable ){
 		
-		bool isSuitableType =  interactable.character != null && (((int)interactable.character.CharacterType) & ((int)characterType)) > 0;
+		bool isSuitableType =  interactable.character != null && (interactable.character.CharacterType & characterType) > 0;
 		
 		if( interactable.character != null && isSomeoneCaptured == false && isSuitableType ){
 			
@@ -168,7 +168,7 @@ public class CaptureCharacter : MonoBehaviour, IDragAndDropEvents
 	
 	public bool OnDragEndedOverThis( Interactable interactable ){
 
-		bool isSuitableType =  interactable.character != null && (((int)interactable.character.CharacterType) & ((int)characterType)) > 0;
+		bool isSuitableType =  interactable.character != null && (interactable.character.CharacterType & characterType) > 0;
 		
 		if( interactable.character != null && isSomeoneCaptured == false && isSuitableType){
 		

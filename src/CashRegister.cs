@@ -22,7 +22,7 @@ public class CashRegister : MonoBehaviour, ICaptureCharacterEvents {
     #region ICaptureCharacterEvents
     void ICaptureCharacterEvents.OnDragCharacterOver(Interactable interactable) { }
     void ICaptureCharacterEvents.OnDragCharacterExit(Interactable interactable) { }
-    void ICaptureCharacterEvents.OnDragWithoutCapturedCharacter(Interactable ineractable) { }
+    void ICaptureCharacterEvents.OnDragWithoutCapturedCharacter(Interactable interactable) { }
 
     void ICaptureCharacterEvents.OnCharacterCaptured(Interactable interactable) {
         characterInCashRegister = interactable.character;

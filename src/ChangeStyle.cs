@@ -30,7 +30,7 @@ public class ChangeStyle : InteractableWithCharacter
 		{
 			this.hasAlreadyChangedStyle = false;
 			this.characterToChangeStyle = character;
-			this.changeStyleTween = DOTween.Sequence().AppendInterval(1f).AppendCallback(new TweenCallback(this.ApplyStyleChange)).SetLoops(-1);
+			this.changeStyleTween = DOTween.Sequence().AppendInterval(1f).AppendCallback(this.ApplyStyleChange).SetLoops(-1);
 		}
 	}
 
@@ -45,7 +45,7 @@ public class ChangeStyle : InteractableWithCharacter
 
 	public override bool OnReleasedOnCharacter(Character character)
 	{
-		bool flag = false;
+		bool styleChanged = false;
 		if (this.changeStyleTween != null)
 		{
 			this.changeStyleTween.Kill(false);
@@ -58,7 +58,7 @@ public class ChangeStyle : InteractableWithCharacter
 			this.characterToChangeStyle = character;
 			ApplyStyleChange();
 			this.characterToChangeStyle = null;
-			flag = true;
+			styleChanged = true;
 			this.interactable.dragAndDrop.IsDragging = false;
 			this.interactable.dragAndDrop.ReturnToStartingPosition();
 		}
@@ -66,7 +66,7 @@ public class ChangeStyle : InteractableWithCharacter
 		{
 			this.characterToChangeStyle = null;
 		}
-		return flag;
+		return styleChanged;
 	}
 
 	private void ApplyStyleChange()
@@ -76,16 +76,16 @@ public class ChangeStyle : InteractableWithCharacter
 		{
 			return;
 		}
-		Vector3 vector = Camera.main.WorldToScreenPoint(this.characterToChangeStyle.transform.position);
+		Vector3 particlesPosition = Camera.main.WorldToScreenPoint(this.characterToChangeStyle.transform.position);
 		// Kid types place the particles 200 screen pixels above the character's origin, all others
 		// 100.
 		if ((this.characterToChangeStyle.CharacterType & (CharacterType.Kid_Female | CharacterType.Kid_Male)) > 0)
 		{
-			vector.y += 200f;
+			particlesPosition.y += 200f;
 		}
 		else
 		{
-			vector.y += 100f;
+			particlesPosition.y += 100f;
 		}
 		// Set before the switch, so a Beard tool on someone other than an adult male still counts
 		// as applied.
@@ -94,12 +94,12 @@ public class ChangeStyle : InteractableWithCharacter
 		{
 		case StyleType.Haircut:
 			this.characterToChangeStyle.characterLook.ToggleHairCut(false);
-			Singleton<EffectsController>.instance.ShowSuccessParticles(vector);
+			Singleton<EffectsController>.instance.ShowSuccessParticles(particlesPosition);
 			Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnSuccess, SoundKitChannel.SFX_CHANNEL);
 			break;
 		case StyleType.HairColor:
 			this.characterToChangeStyle.characterLook.ToggleHairColor(false);
-			Singleton<EffectsController>.instance.ShowSuccessParticles(vector);
+			Singleton<EffectsController>.instance.ShowSuccessParticles(particlesPosition);
 			Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnSuccess, SoundKitChannel.SFX_CHANNEL);
 			break;
 		case StyleType.Beard:
@@ -107,8 +107,8 @@ public class ChangeStyle : InteractableWithCharacter
 			{
 				this.characterToChangeStyle.characterLook.ToggleBeard(false);
 				// Beard particles sit 50 px lower, e.g. 100 becomes 50.
-				vector.y -= 50f;
-				Singleton<EffectsController>.instance.ShowSuccessParticles(vector);
+				particlesPosition.y -= 50f;
+				Singleton<EffectsController>.instance.ShowSuccessParticles(particlesPosition);
 				Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnSuccess, SoundKitChannel.SFX_CHANNEL);
 			}
 			break;
@@ -116,7 +116,7 @@ public class ChangeStyle : InteractableWithCharacter
 			if (this.characterToChangeStyle.CharacterType != CharacterType.Dog)
 			{
 				this.characterToChangeStyle.characterLook.ToggleSkinColor();
-				Singleton<EffectsController>.instance.ShowSuccessParticles(vector);
+				Singleton<EffectsController>.instance.ShowSuccessParticles(particlesPosition);
 				Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnSuccess, SoundKitChannel.SFX_CHANNEL);
 			}
 			break;

@@ -190,11 +190,11 @@ public class CharacterAnimationsBase : MonoBehaviour
 
     private void Blink()
     {
-        float time = UnityEngine.Random.Range(2f, 4f);
+        float delay = UnityEngine.Random.Range(2f, 4f);
 
         // Squashes the eyes to 5% height over 0.05s and back (yoyo, two loops) after a random 2-4s
         // wait; OnComplete schedules the next blink.
-        blinkTweener = EyesNormal.transform.DOScaleY(0.05f, 0.05f).SetLoops(2, LoopType.Yoyo).SetDelay(time).OnComplete(Blink);
+        blinkTweener = EyesNormal.transform.DOScaleY(0.05f, 0.05f).SetLoops(2, LoopType.Yoyo).SetDelay(delay).OnComplete(Blink);
     }
 
     /// <summary>

@@ -127,8 +127,6 @@ public class CharacterSelectionDock : MonoBehaviour
 
 		Vector3 initialPosition = charactersGroup.localPosition;
 
-		Vector3 dT = Camera.main.ScreenToWorldPoint(eventData.delta);
-
 		// The group only scrolls with more than five active buttons. With five or fewer it stays
 		// where SetCharactersGroupInPosition centred it.
 		if (activeButtons.Count > 5)
@@ -420,16 +418,16 @@ public class CharacterSelectionDock : MonoBehaviour
 
 		// The ray through the touch is cut at the camera's distance to a point 7 units above the
 		// character, so the character appears under the finger at about its own depth.
-		var distY = Vector3.Distance(new Vector3(xpos, ypos, zpos), Camera.main.transform.position);
+		var rayDistance = Vector3.Distance(new Vector3(xpos, ypos, zpos), Camera.main.transform.position);
 
 		Ray ray = Camera.main.ScreenPointToRay(eventData.position);
-		var v = ray.GetPoint(distY);
+		var pullPosition = ray.GetPoint(rayDistance);
 
 		Singleton<EffectsController>.instance.ShowSmokeParticles(eventData.position);
 
-		v.z = Mathf.Clamp(v.z, minZ, maxZ);
+		pullPosition.z = Mathf.Clamp(pullPosition.z, minZ, maxZ);
 
-		actualCharacter.transform.position = v;
+		actualCharacter.transform.position = pullPosition;
 		actualCharacter.characterAnimation.ShowAnimation(CharacterAnimation.IDLE);
 		actualCharacter.characterAnimation.ShowEyesNormal();
 
@@ -458,9 +456,7 @@ public class CharacterSelectionDock : MonoBehaviour
 			button.SetButtonEnabled(true);
 		}
 
-		bool e = useTransition;
-
-		ReorderButtons(0f, e);
+		ReorderButtons(0f, useTransition);
 	}
 
 	/// <summary>

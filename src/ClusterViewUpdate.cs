@@ -26,15 +26,15 @@ public class ClusterViewUpdate : MonoBehaviour, IClusterEvents
     {
         // This holds max minus present. Members at that index and above are shown: with max 5 and
         // 3 present, indices 2 to 4 show. The sign appears only when none are present.
-        int actualMembers = cluster.MaxClusterMembers - cluster.ActualClusterMembers;
+        int missingMembers = cluster.MaxClusterMembers - cluster.ActualClusterMembers;
 
         for (int i = 0; i < clusterMembers.Length; i++)
         {
-            clusterMembers[i].gameObject.SetActive(i >= actualMembers);
+            clusterMembers[i].gameObject.SetActive(i >= missingMembers);
         }
         if (emptySign != null)
         {
-            if (actualMembers >= cluster.MaxClusterMembers)
+            if (missingMembers >= cluster.MaxClusterMembers)
             {
                 emptySign.SetActive(true);
             }

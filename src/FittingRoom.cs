@@ -38,7 +38,7 @@ public class FittingRoom : MonoBehaviour, ICaptureCharacterEvents {
 		return false;
 	}
 
-	public void OnDragWithoutCapturedCharacter (Interactable ineractable)
+	public void OnDragWithoutCapturedCharacter (Interactable interactable)
 	{
 
 	}

@@ -12,7 +12,7 @@ public class HairDryer : MonoBehaviour, IWhileDragAndDropEvents
 
 	private Tween rotateTween;
 
-	private AudioSource soundClip;
+	private AudioSource soundSource;
 
 	/// <summary>
 	/// Stops any running move or rotate tween so new ones don't fight over View.
@@ -34,26 +34,26 @@ public class HairDryer : MonoBehaviour, IWhileDragAndDropEvents
         Particles.SetActive(true);
 		RemoveTweeners();
 		// Slides the view to x = 1 and straightens it over 0.2 s.
-		this.moveTween = ShortcutExtensions.DOLocalMoveX(this.View, 1f, 0.2f, false).SetEase(Ease.OutQuad);
-		this.rotateTween = ShortcutExtensions.DOLocalRotate(this.View, Vector3.zero, 0.2f, RotateMode.Fast).SetEase(Ease.OutQuad);
-        soundClip = Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.HairDryer, SoundKitChannel.SFX_CHANNEL);
+		this.moveTween = this.View.DOLocalMoveX(1f, 0.2f, false).SetEase(Ease.OutQuad);
+		this.rotateTween = this.View.DOLocalRotate(Vector3.zero, 0.2f, RotateMode.Fast).SetEase(Ease.OutQuad);
+        soundSource = Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.HairDryer, SoundKitChannel.SFX_CHANNEL);
         // Assumes PlayClip returns a source. Looping lasts until the drop.
-        soundClip.loop = true;
+        soundSource.loop = true;
     }
 
 	public void OnDrop(bool isCaptured)
 	{
         Particles.SetActive(false);
 		RemoveTweeners();
-		this.moveTween = ShortcutExtensions.DOLocalMoveX(this.View, 0f, 0.2f, false).SetEase(Ease.OutQuad);
-		this.rotateTween = ShortcutExtensions.DOLocalRotate(this.View, new Vector3(40f, 20f, -60f), 0.2f, RotateMode.Fast).SetEase(Ease.OutQuad);
+		this.moveTween = this.View.DOLocalMoveX(0f, 0.2f, false).SetEase(Ease.OutQuad);
+		this.rotateTween = this.View.DOLocalRotate(new Vector3(40f, 20f, -60f), 0.2f, RotateMode.Fast).SetEase(Ease.OutQuad);
         // A drop can arrive without a drag. Clearing the reference keeps later drops away from the
         // source.
-        if (soundClip != null)
+        if (soundSource != null)
         {
-            soundClip.Stop();
-            soundClip.loop = false;
-            soundClip = null;
+            soundSource.Stop();
+            soundSource.loop = false;
+            soundSource = null;
         }
     }
 

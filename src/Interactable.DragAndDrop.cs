@@ -31,7 +31,7 @@ public class InteractableDragAndDrop : MonoBehaviour, IBeginDragHandler, IDragHa
 	/// Only layer 13 colliders are treated as drop receivers.
 	/// </summary>
 	const int layerMaskForReceiversRaycast = 1 << 13;
-    int frameCount;
+    int dragEventCount;
 	float velocityStrength = 20.0f;
 	Ray rayForReceivers;
 	/// <summary>
@@ -154,7 +154,7 @@ public class InteractableDragAndDrop : MonoBehaviour, IBeginDragHandler, IDragHa
         dragAndDropReceivers.Clear();
         // Update does not move the object until two OnDrag calls have set gestureScreenPosition,
         // so the zeroed value is never used.
-        frameCount = 0;
+        dragEventCount = 0;
 
         for (int i = 0; i < whileDragAndDrop.Length; ++i)
             whileDragAndDrop[i].OnDrag();
@@ -189,21 +189,21 @@ public class InteractableDragAndDrop : MonoBehaviour, IBeginDragHandler, IDragHa
             });
 
         // Receivers hit last time but not now get OnDragExit.
-        foreach (IDragAndDropEvents receivers in dragAndDropReceivers)
+        foreach (IDragAndDropEvents receiver in dragAndDropReceivers)
         {
-            bool shouldExitotReceiver = false;
+            bool isStillHit = false;
 
             for (int i = 0; i < newRaycastHits.Length; ++i)
             {
-                if (newRaycastHits[i].collider != null && receivers == newRaycastHits[i].collider.GetComponent<IDragAndDropEvents>())
+                if (newRaycastHits[i].collider != null && receiver == newRaycastHits[i].collider.GetComponent<IDragAndDropEvents>())
                 {
-                    shouldExitotReceiver = true;
+                    isStillHit = true;
                 }
             }
 
-            if (!shouldExitotReceiver)
+            if (!isStillHit)
             {
-                receivers.OnDragExit(Interactable);
+                receiver.OnDragExit(Interactable);
             }
         }
 
@@ -219,7 +219,7 @@ public class InteractableDragAndDrop : MonoBehaviour, IBeginDragHandler, IDragHa
             }
         }
 
-        frameCount ++;
+        dragEventCount ++;
     }
 
 	/// <summary>
@@ -253,7 +253,7 @@ public class InteractableDragAndDrop : MonoBehaviour, IBeginDragHandler, IDragHa
 
         // Drags shorter than five drag events drop dead. Longer ones keep 5% of the drag velocity,
         // so 10 becomes 0.5.
-        if (frameCount < 5)
+        if (dragEventCount < 5)
             Interactable.rigidbody.velocity = Vector3.zero;
         else
             Interactable.rigidbody.velocity *= 0.05f;
@@ -394,7 +394,7 @@ public class InteractableDragAndDrop : MonoBehaviour, IBeginDragHandler, IDragHa
 	/// </summary>
 	void Update()
 	{
-		if(IsDragging && frameCount > 1)
+		if(IsDragging && dragEventCount > 1)
 		{
             // Uses the camera distance to a point 7 units above the object, so the drag depth
             // stays close to the object's own.

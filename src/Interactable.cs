@@ -50,20 +50,20 @@ public class Interactable : MonoBehaviour
 		return isBusy;
     }
 
-	public void SetViewLayerOnTop (GameObject obj)
+	public void SetViewLayerOnTop (GameObject root)
     {
 		// A child that is itself an Interactable is handled only through its own view. Its
 		// colliders and detectors keep their layers.
-		obj.layer = 31;
-		for (int i = 0; i < obj.transform.childCount; i++)
+		root.layer = 31;
+		for (int i = 0; i < root.transform.childCount; i++)
         {
-			Interactable childInteractable = obj.transform.GetChild(i).GetComponent<Interactable>();
+			Interactable childInteractable = root.transform.GetChild(i).GetComponent<Interactable>();
 			if (childInteractable != null)
 				SetViewLayerOnTop (childInteractable.view);
 			else
             {
-				obj.transform.GetChild(i).gameObject.layer = 31;
-				SetViewLayerOnTop(obj.transform.GetChild(i).gameObject);
+				root.transform.GetChild(i).gameObject.layer = 31;
+				SetViewLayerOnTop(root.transform.GetChild(i).gameObject);
 			}
         }
     }
@@ -72,18 +72,18 @@ public class Interactable : MonoBehaviour
 	/// Each nested Interactable restores its own oldLayer. Every object under one view gets the
 	/// single layer its view had in Awake.
 	/// </summary>
-	public void SetViewLayerOriginal(GameObject obj)
+	public void SetViewLayerOriginal(GameObject root)
 	{
-		obj.layer = oldLayer;
-		for (int i = 0; i < obj.transform.childCount; i++)
+		root.layer = oldLayer;
+		for (int i = 0; i < root.transform.childCount; i++)
 		{
-			Interactable childInteractable = obj.transform.GetChild(i).GetComponent<Interactable>();
+			Interactable childInteractable = root.transform.GetChild(i).GetComponent<Interactable>();
 			if (childInteractable != null)
 				childInteractable.SetViewLayerOriginal(childInteractable.view);
 			else
 			{
-				obj.transform.GetChild(i).gameObject.layer = oldLayer;
-				SetViewLayerOriginal(obj.transform.GetChild(i).gameObject);
+				root.transform.GetChild(i).gameObject.layer = oldLayer;
+				SetViewLayerOriginal(root.transform.GetChild(i).gameObject);
 			}
 		}
 	}

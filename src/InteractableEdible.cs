@@ -22,8 +22,8 @@ public class InteractableEdible : InteractableWithCharacter
     public override bool OnReleasedOnCharacter(Character character)
     {
         CharacterType characterType = character.CharacterType;
-        if (((characterType & CharacterType.Kid_Female) > (CharacterType)0|| (characterType & CharacterType.Kid_Male) > (CharacterType)0
-            || (characterType & CharacterType.Adult_Female) > (CharacterType)0 || (characterType & CharacterType.Adult_Male) > (CharacterType)0) && allowToEat)
+        if (((characterType & CharacterType.Kid_Female) > 0|| (characterType & CharacterType.Kid_Male) > 0
+            || (characterType & CharacterType.Adult_Female) > 0 || (characterType & CharacterType.Adult_Male) > 0) && allowToEat)
         {
             EatEdible();
             return true;
@@ -39,7 +39,7 @@ public class InteractableEdible : InteractableWithCharacter
     public override void OnDraggingOverCharacter(Character character)
     {
         CharacterType characterType = character.CharacterType;
-        if (((characterType & CharacterType.Baby) > (CharacterType)0 || (characterType & CharacterType.Toddler) > (CharacterType)0)
+        if (((characterType & CharacterType.Baby) > 0 || (characterType & CharacterType.Toddler) > 0)
             || !allowToEat)
 
         {
@@ -78,8 +78,7 @@ public class InteractableEdible : InteractableWithCharacter
         {
             return;
         }
-        CharacterType characterType = character.CharacterType;
-        if (characterType != CharacterType.Baby && !isBusy && allowToEat)
+        if (character.CharacterType != CharacterType.Baby && !isBusy && allowToEat)
         {
             isBusy = false;
 

@@ -150,15 +150,15 @@ public class InteractableWearable : MonoBehaviour {
         // end-of-drag pose. Otherwise the view returns to its initial drag rotation and scale.
         if(interactable.dragAndDrop != null)
         {
-            ChangeTransformOnDrag change = GetComponent<Interactable>().GetComponent<ChangeTransformOnDrag>();
+            ChangeTransformOnDrag changeTransform = GetComponent<Interactable>().GetComponent<ChangeTransformOnDrag>();
 
-            if (change != null && releaseWithForce)
+            if (changeTransform != null && releaseWithForce)
             {
-                interactable.view.transform.localPosition = change.PositionOnEndDrag;
+                interactable.view.transform.localPosition = changeTransform.PositionOnEndDrag;
 
-                interactable.view.transform.localRotation = Quaternion.Euler(change.RotationOnEndDrag);
+                interactable.view.transform.localRotation = Quaternion.Euler(changeTransform.RotationOnEndDrag);
 
-                interactable.view.transform.localScale = change.ScaleOnEndDrag;
+                interactable.view.transform.localScale = changeTransform.ScaleOnEndDrag;
             }
             else
             {

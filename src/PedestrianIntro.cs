@@ -93,15 +93,15 @@ public class PedestrianIntro : MonoBehaviour
     private void SetRandomLook()
     {
         //Hair group
-        int hairGroupPos = Random.Range(1, 5);
+        int hairStylePos = Random.Range(1, 5);
         int colorPos = Random.Range(0, 6);
         // Children are laid out as 6 colors of 4 styles. Color 2 with style 3 gives 2 * 4 + 3 - 1
         // = 10, and indexes reach 23.
-        int hairColorPos = colorPos * 4 + hairGroupPos - 1;
+        int hairPos = colorPos * 4 + hairStylePos - 1;
 
         for (int i = 0; i < hairGroup.childCount; i++)
         {
-            hairGroup.GetChild(i).gameObject.SetActive(i == hairColorPos);
+            hairGroup.GetChild(i).gameObject.SetActive(i == hairPos);
         }
 
         //Eyes group
@@ -137,7 +137,7 @@ public class PedestrianIntro : MonoBehaviour
         {
             int beardColorPos = Random.Range(0, 4);
             // Reuses the hair style, so beard and hair match. 4 colors give indexes 0 to 15.
-            int beardPos = beardColorPos * 4 + hairGroupPos - 1;
+            int beardPos = beardColorPos * 4 + hairStylePos - 1;
             for (int i = 0; i < beardGroup.childCount; i++)
             {
                 beardGroup.GetChild(i).gameObject.SetActive(i == beardPos);
@@ -147,9 +147,7 @@ public class PedestrianIntro : MonoBehaviour
 
     private void OnGameStateChanged()
     {
-        GameState newGameState = GameManager.instance.gameState;
-
-        switch (newGameState)
+        switch (GameManager.instance.gameState)
         {
             case GameState.Starting:
                 // Only a flag. The current walk still finishes, unless a location change ends it

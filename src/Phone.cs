@@ -10,7 +10,7 @@ public class Phone : MonoBehaviour, IWhileDragAndDropEvents
 
 	private Tween rotateTween;
 
-	private AudioSource soundClip;
+	private AudioSource conversationSource;
 
     /// <summary>
     /// This is an explicit implementation, reachable only through IWhileDragAndDropEvents.
@@ -22,9 +22,9 @@ public class Phone : MonoBehaviour, IWhileDragAndDropEvents
 		{
 			this.rotateTween.Kill(false);
 		}
-		this.rotateTween = ShortcutExtensions.DOLocalRotate(this.View, Vector3.zero, 0.2f, RotateMode.Fast).SetEase(Ease.OutQuad);
-        soundClip = Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.PhoneConversation, SoundKitChannel.SFX_CHANNEL);
-        soundClip.loop = true;
+		this.rotateTween = this.View.DOLocalRotate(Vector3.zero, 0.2f, RotateMode.Fast).SetEase(Ease.OutQuad);
+        conversationSource = Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.PhoneConversation, SoundKitChannel.SFX_CHANNEL);
+        conversationSource.loop = true;
     }
 
     void IWhileDragAndDropEvents.OnDrop(bool isCaptured)
@@ -35,13 +35,13 @@ public class Phone : MonoBehaviour, IWhileDragAndDropEvents
 			this.rotateTween.Kill(false);
 		}
 		// Rest pose is (20, -60, 0). Dragging turns the phone upright.
-		this.rotateTween = ShortcutExtensions.DOLocalRotate(this.View, new Vector3(20f, -60f, 0f), 0.2f, RotateMode.Fast).SetEase(Ease.OutQuad);
+		this.rotateTween = this.View.DOLocalRotate(new Vector3(20f, -60f, 0f), 0.2f, RotateMode.Fast).SetEase(Ease.OutQuad);
         // The source is stopped and its reference cleared, so a repeated drop leaves it alone.
-        if (soundClip != null)
+        if (conversationSource != null)
         {
-            soundClip.Stop();
-            soundClip.loop = false;
-            soundClip = null;
+            conversationSource.Stop();
+            conversationSource.loop = false;
+            conversationSource = null;
         }
     }
 

@@ -15,38 +15,38 @@ public class ReleaseWearable : MonoBehaviour, IBeginDragHandler, IDragHandler
 
 	void IBeginDragHandler.OnBeginDrag(PointerEventData eventData)
 	{
-		Interactable receiverInteractable = null;
+		Interactable wornInteractable = null;
 
 		switch (BodyPart)
 		{
 			case CharacterBodyPart.Head:
 				if (Character.HeadInteractable != null)
 				{
-					receiverInteractable = Character.HeadInteractable.GetComponent<Interactable>();
+					wornInteractable = Character.HeadInteractable.GetComponent<Interactable>();
 				}
 				break;
 			case CharacterBodyPart.LeftArm:
 				if (Character.LeftHandInteractable != null)
 				{
-					receiverInteractable = Character.LeftHandInteractable.GetComponent<Interactable>();
+					wornInteractable = Character.LeftHandInteractable.GetComponent<Interactable>();
 				}
 				break;
 			case CharacterBodyPart.RightArm:
 				if (Character.RightHandInteractable!= null)
 				{
-					receiverInteractable = Character.RightHandInteractable.GetComponent<Interactable>();
+					wornInteractable = Character.RightHandInteractable.GetComponent<Interactable>();
 				}
 				break;
 			case CharacterBodyPart.WholeBody:
 				if (Character.BodyInteractable != null)
 				{
-					receiverInteractable = Character.BodyInteractable.GetComponent<Interactable>();
+					wornInteractable = Character.BodyInteractable.GetComponent<Interactable>();
 				}
 				break;
 		}
 
 		// Does nothing if the body part has no interactable or nothing is worn there.
-		if (receiverInteractable != null && receiverInteractable.wearable != null)
+		if (wornInteractable != null && wornInteractable.wearable != null)
 		{
 			// The character's own detector stays off for 0.5 s while the drag moves to the item,
 			// then comes back on.
@@ -58,8 +58,8 @@ public class ReleaseWearable : MonoBehaviour, IBeginDragHandler, IDragHandler
 				interactable.touchDetector.enabled = true;
 			});
 
-			receiverInteractable.wearable.ReleaseFromWearing(false);
-			InteractableDragAndDrop.TransferTouch(eventData, receiverInteractable.touchDetector.gameObject);
+			wornInteractable.wearable.ReleaseFromWearing(false);
+			InteractableDragAndDrop.TransferTouch(eventData, wornInteractable.touchDetector.gameObject);
 
 
 		}

@@ -38,8 +38,7 @@ public class RestaurantClock : MonoBehaviour, IPointerClickHandler
         {
             clockTime = 0;
         }
-        Vector3 clockWorldPos = Camera.main.WorldToScreenPoint(transform.position);
-        EffectsController.instance.ShowTapParticles(clockWorldPos);
+        EffectsController.instance.ShowTapParticles(Camera.main.WorldToScreenPoint(transform.position));
 
         clock.localScale = new Vector3(1.2f, 0.8f, 1.2f);
         clock.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutElastic);

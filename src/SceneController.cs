@@ -92,7 +92,7 @@ public class SceneController : CalviLioKit.Singleton<SceneController> {
         }
         
         // Camera X = room * 14 - 42, so room 0 is at -42, room 3 at 0 and room 7 at 56.
-        Camera.main.transform.DOLocalMoveX(((float)newRoom * horizontalRoomDistance) + firstLocationPosition, 1, false).SetEase(Ease.InOutQuad).OnComplete(() => { HideUnvisibleLocations(); });
+        Camera.main.transform.DOLocalMoveX((newRoom * horizontalRoomDistance) + firstLocationPosition, 1, false).SetEase(Ease.InOutQuad).OnComplete(() => { HideUnvisibleLocations(); });
         // Z is recomputed because depthRoomDistance may have changed with the room. At depth 0 it
         // is always -17.2.
         Camera.main.transform.DOLocalMoveZ((actualDepth * depthRoomDistance) + defaultCameraDepth, 1, false).SetEase(Ease.InOutQuad);

@@ -17,8 +17,8 @@ public class Scissors : MonoBehaviour, IWhileDragAndDropEvents
 		this.View.localRotation = Quaternion.Euler(new Vector3(0f, 0f, 40f));
 		// Only Left's tween counts steps. Each 0.2 s half-cycle adds one, and every second step
 		// plays a snip, i.e. every 0.4 s.
-		ShortcutExtensions.DOLocalRotate(this.Left, new Vector3(0f, 0f, -30f), 0.2f, RotateMode.Fast).SetEase(Ease.OutExpo).SetLoops(-1, LoopType.Yoyo).OnStepComplete(new TweenCallback(this.PlayScissorsSound));
-		ShortcutExtensions.DOLocalRotate(this.Right, new Vector3(0f, 180f, -30f), 0.2f, RotateMode.Fast).SetEase(Ease.OutExpo).SetLoops(-1, LoopType.Yoyo);
+		this.Left.DOLocalRotate(new Vector3(0f, 0f, -30f), 0.2f, RotateMode.Fast).SetEase(Ease.OutExpo).SetLoops(-1, LoopType.Yoyo).OnStepComplete(this.PlayScissorsSound);
+		this.Right.DOLocalRotate(new Vector3(0f, 180f, -30f), 0.2f, RotateMode.Fast).SetEase(Ease.OutExpo).SetLoops(-1, LoopType.Yoyo);
 	}
 
 	public void OnDrop(bool isCaptured)

@@ -17,7 +17,7 @@ public class Shaver : MonoBehaviour, IWhileDragAndDropEvents
 			this.rotateTween.Kill(false);
 		}
 		// Turns 180° about Y while held. The drop restores the (-20, 0, -80) rest pose.
-		this.rotateTween = ShortcutExtensions.DOLocalRotate(this.View, new Vector3(0f, 180f, 0f), 0.2f, RotateMode.Fast).SetEase(Ease.OutQuad);
+		this.rotateTween = this.View.DOLocalRotate(new Vector3(0f, 180f, 0f), 0.2f, RotateMode.Fast).SetEase(Ease.OutQuad);
 		this.shaverSound = Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.Shaver, SoundKitChannel.SFX_CHANNEL);
 		this.shaverSound.loop = true;
 	}
@@ -28,7 +28,7 @@ public class Shaver : MonoBehaviour, IWhileDragAndDropEvents
 		{
 			this.rotateTween.Kill(false);
 		}
-		this.rotateTween = ShortcutExtensions.DOLocalRotate(this.View, new Vector3(-20f, 0f, -80f), 0.2f, RotateMode.Fast).SetEase(Ease.OutQuad);
+		this.rotateTween = this.View.DOLocalRotate(new Vector3(-20f, 0f, -80f), 0.2f, RotateMode.Fast).SetEase(Ease.OutQuad);
 		// The null check covers a drop without a drag. Clearing the reference stops a second drop
 		// from touching the source.
 		if (this.shaverSound != null)

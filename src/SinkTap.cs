@@ -25,11 +25,11 @@ public class SinkTap : MonoBehaviour, IPointerClickHandler, IEventSystemHandler
 	{
 		this.isRunningWater = !this.isRunningWater;
 		this.water.SetActive(this.isRunningWater);
-		float y = 0f;
+		float turnAngle = 0f;
 		Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnFaucetTap, SoundKitChannel.SFX_CHANNEL);
 		if (this.isRunningWater)
 		{
-			y = -180f;
+			turnAngle = -180f;
             runningWaterSource = Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.RunningWater, SoundKitChannel.SFX_CHANNEL);
             // The running-water source is registered with the room only while the water runs, and
             // removed when it stops.
@@ -38,7 +38,7 @@ public class SinkTap : MonoBehaviour, IPointerClickHandler, IEventSystemHandler
         }
 		else
 		{
-			y = 180f;
+			turnAngle = 180f;
 			if(runningWaterSource != null)
 			{
                 roomController.RemoveAudioSource(runningWaterSource);
@@ -48,7 +48,7 @@ public class SinkTap : MonoBehaviour, IPointerClickHandler, IEventSystemHandler
         }
 		// LocalAxisAdd adds to the current angle. A tap before the 1 s tween finishes starts the
 		// next turn from the midpoint.
-		ShortcutExtensions.DOLocalRotate(this.tapView.transform, new Vector3(0f, 0f, y), 1f, RotateMode.LocalAxisAdd).SetEase(Ease.OutQuint);
+		this.tapView.transform.DOLocalRotate(new Vector3(0f, 0f, turnAngle), 1f, RotateMode.LocalAxisAdd).SetEase(Ease.OutQuint);
     }
 
 	private void Start()

@@ -30,7 +30,7 @@ public class Soap : MonoBehaviour, IPointerClickHandler, IEventSystemHandler
 		// Turning the bubbles off and back on in one call re-enables the object on every tap.
 		this.Bubbles.SetActive(false);
 		this.SoapView.localScale = new Vector3(1.2f, 0.8f, 1f);
-		ShortcutExtensions.DOScale(this.SoapView, Vector3.one, 0.5f).SetEase(Ease.OutElastic).OnComplete(delegate
+		this.SoapView.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutElastic).OnComplete(delegate
 		{
 			this.isBusy = false;
         });

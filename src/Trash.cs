@@ -36,10 +36,10 @@ public class Trash : MonoBehaviour, IDragAndDropEvents
     {
         if (interactable.disposable != null)
         {
-            Vector3 disposableWorldPos = Camera.main.WorldToScreenPoint(transform.position);
+            Vector3 smokeScreenPos = Camera.main.WorldToScreenPoint(transform.position);
             // Smoke shows 100 pixels above the bin on screen.
-            disposableWorldPos.y = disposableWorldPos.y + 100;
-            EffectsController.instance.ShowSmokeParticles(disposableWorldPos);
+            smokeScreenPos.y = smokeScreenPos.y + 100;
+            EffectsController.instance.ShowSmokeParticles(smokeScreenPos);
             interactable.disposable.Dispose();
 
             CloseBin(true);

@@ -18,7 +18,7 @@ public class Truck : MonoBehaviour, IWhileDragAndDropEvents
 
 	private float lastPosY;
 
-	private AudioSource truckClip;
+	private AudioSource truckSource;
 
 	public void OnDrag()
 	{
@@ -54,35 +54,35 @@ public class Truck : MonoBehaviour, IWhileDragAndDropEvents
 		// The truck is kinematic so physics cannot move it during the tweens. AfterMovingTruck
 		// turns physics back on.
 		this.interactable.rigidbody.isKinematic = true;
-		ShortcutExtensions.DOLocalRotate(this.interactable.view.transform, new Vector3(0f, 360f, 0f), 2f, RotateMode.LocalAxisAdd).SetEase(Ease.Linear).OnComplete(new TweenCallback(this.AnimLadder));
+		this.interactable.view.transform.DOLocalRotate(new Vector3(0f, 360f, 0f), 2f, RotateMode.LocalAxisAdd).SetEase(Ease.Linear).OnComplete(this.AnimLadder);
 		// Eight yoyo loops of 0.25 s last 2 s, the same as the spin. An even loop count ends back
 		// at the starting scale.
-		ShortcutExtensions.DOScale(this.interactable.view.transform, new Vector3(1.2f, 0.8f, 1.2f), 0.25f).SetEase(Ease.InQuad).SetLoops(8, LoopType.Yoyo);
+		this.interactable.view.transform.DOScale(new Vector3(1.2f, 0.8f, 1.2f), 0.25f).SetEase(Ease.InQuad).SetLoops(8, LoopType.Yoyo);
 		// Four boings 0.5 s apart cover the 2 s spin, followed by two drag sounds at 2 s and 3 s.
-		DOTween.Sequence().AppendCallback(new TweenCallback(this.PlayBoingSound)).AppendInterval(0.5f).AppendCallback(new TweenCallback(this.PlayBoingSound))
+		DOTween.Sequence().AppendCallback(this.PlayBoingSound).AppendInterval(0.5f).AppendCallback(this.PlayBoingSound)
 			.AppendInterval(0.5f)
-			.AppendCallback(new TweenCallback(this.PlayBoingSound))
+			.AppendCallback(this.PlayBoingSound)
 			.AppendInterval(0.5f)
-			.AppendCallback(new TweenCallback(this.PlayBoingSound))
+			.AppendCallback(this.PlayBoingSound)
 			.AppendInterval(0.5f)
-			.AppendCallback(new TweenCallback(this.PlayTruckSound))
+			.AppendCallback(this.PlayTruckSound)
 			.AppendInterval(1f)
-			.AppendCallback(new TweenCallback(this.PlayTruckSound));
+			.AppendCallback(this.PlayTruckSound);
 	}
 
 	private void AnimLadder()
 	{
-		ShortcutExtensions.DOLocalRotate(this.Box, new Vector3(35f, 0f, 0f), 0.4f, RotateMode.Fast).SetEase(Ease.OutBounce);
+		this.Box.DOLocalRotate(new Vector3(35f, 0f, 0f), 0.4f, RotateMode.Fast).SetEase(Ease.OutBounce);
 		// Both tweens start together. The box tilts in 0.4 s, holds until the 1 s delay ends, then
 		// returns.
-		ShortcutExtensions.DOLocalRotate(this.Box, new Vector3(0f, 0f, 0f), 0.4f, RotateMode.Fast).SetEase(Ease.OutBounce).SetDelay(1f).OnComplete(new TweenCallback(this.AfterMovingTruck));
+		this.Box.DOLocalRotate(new Vector3(0f, 0f, 0f), 0.4f, RotateMode.Fast).SetEase(Ease.OutBounce).SetDelay(1f).OnComplete(this.AfterMovingTruck);
 	}
 
 	public void AfterMovingTruck()
 	{
-		if (this.truckClip != null)
+		if (this.truckSource != null)
 		{
-			this.truckClip.loop = false;
+			this.truckSource.loop = false;
 		}
 		this.isBusy = false;
 		this.interactable.SetBusy(false);

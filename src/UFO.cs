@@ -52,11 +52,11 @@ public class UFO : MonoBehaviour, IWhileDragAndDropEvents
 		this.Animator.Play("UFO", -1, 0f);
 		this.Animator.speed = 1f;
 		this.PlayUFOPrepareSound();
-		DOTween.Sequence().AppendInterval(2.5f).AppendCallback(new TweenCallback(this.PlayUFOFloorSound));
+		DOTween.Sequence().AppendInterval(2.5f).AppendCallback(this.PlayUFOFloorSound);
 		// These three timers all start now: particles off and the landing sound at 2.5 s, then
 		// reset and release at 4 s.
-		DOTween.Sequence().AppendInterval(4f).AppendCallback(new TweenCallback(this.AfterMovingUFO));
-		DOTween.Sequence().AppendInterval(2.5f).AppendCallback(new TweenCallback(this.CancelParticles));
+		DOTween.Sequence().AppendInterval(4f).AppendCallback(this.AfterMovingUFO);
+		DOTween.Sequence().AppendInterval(2.5f).AppendCallback(this.CancelParticles);
 	}
 
 	private void CancelParticles()

@@ -8,7 +8,6 @@ public class Windmill : MonoBehaviour
 	{
 		this.Timing += Time.deltaTime;
 		// The angle is 10·sin(t), swaying between -10° and 10° with a period of about 6.28 s.
-		float num = Mathf.Sin(this.Timing);
-		base.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, num * 10f));
+		base.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, Mathf.Sin(this.Timing) * 10f));
 	}
 }
