@@ -187,10 +187,10 @@ public class CaptureCharacter : MonoBehaviour, IDragAndDropEvents
 			characterCaptured.character.CanCatchInteractables = allowCharacterCatchInHand;
 			characterCaptured.character.IsCaptured = true;
 
-			// The first match wins. Mask 3 picks the adult values and mask 12 the kid values, then
+			// The first match wins. Adult types take the adult values and kid types the kid values, then
 			// Baby and Dog are matched by exact value. A type matching none of these keeps the
 			// values from the previous capture.
-			if( (((int)interactable.character.CharacterType)  & 3) > 0 ){
+			if( (interactable.character.CharacterType  & CharacterType.Any_Adult) > 0 ){
 					
 					characterPositionWhenCaptured = adultPositionWhenCaptured;
 					characterRotationWhenCaptured = adultRotationWhenCaptured;
@@ -199,7 +199,7 @@ public class CaptureCharacter : MonoBehaviour, IDragAndDropEvents
 				
 				}
 				
-				else if( (((int)interactable.character.CharacterType)  & 12) > 0 ){
+				else if( (interactable.character.CharacterType  & (CharacterType.Kid_Male | CharacterType.Kid_Female)) > 0 ){
 					
 					characterPositionWhenCaptured = kidPositionWhenCaptured;
 					characterRotationWhenCaptured = kidRotationWhenCaptured;

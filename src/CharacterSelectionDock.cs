@@ -493,11 +493,11 @@ public class CharacterSelectionDock : MonoBehaviour
 			// tween.
 			if(button.isAnimating || !useTransition)
 			{
-				button.transform.localPosition = new Vector3(scrollingGroupWidth + button.positionInDock * 0.7f, 0, 0);
+				button.transform.localPosition = new Vector3(scrollingGroupWidth + button.positionInDock * spaceBetweenCharacters, 0, 0);
 			}
 			else
 			{
-				button.transform.DOLocalMoveX( scrollingGroupWidth + button.positionInDock * 0.7f, 0.5f ).SetEase(Ease.OutExpo);
+				button.transform.DOLocalMoveX( scrollingGroupWidth + button.positionInDock * spaceBetweenCharacters, 0.5f ).SetEase(Ease.OutExpo);
 			}
 		}
 

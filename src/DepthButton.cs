@@ -75,15 +75,15 @@ public class DepthButton : MonoBehaviour, IPointerClickHandler {
 
 		Singleton<GameManager>.instance.gameStateChanged += OnGameStateChanged;
 		OnGameStateChanged();
-		MessageKit.AddObserver(50001, OnLocationChanging);
-		MessageKit.AddObserver(50002, OnFinishedTransition);
+		MessageKit.AddObserver(GameDelegate.kMessageLocationChanged, OnLocationChanging);
+		MessageKit.AddObserver(GameDelegate.kMessageLocationFinishedTransition, OnFinishedTransition);
 	}
 
 	private void OnDestroy()
 	{
 		Singleton<GameManager>.instance.gameStateChanged -= OnGameStateChanged;
-		MessageKit.RemoveObserver(50001, OnLocationChanging);
-		MessageKit.RemoveObserver(50002, OnFinishedTransition);
+		MessageKit.RemoveObserver(GameDelegate.kMessageLocationChanged, OnLocationChanging);
+		MessageKit.RemoveObserver(GameDelegate.kMessageLocationFinishedTransition, OnFinishedTransition);
 	}
 
 	private void Update()

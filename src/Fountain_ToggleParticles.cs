@@ -89,11 +89,11 @@ public class Fountain_ToggleParticles : MonoBehaviour, IPointerClickHandler, IEv
         // Requires room (6, 0) to have at least one audio source.
         audioSource = Singleton<SceneController>.instance.GetRoom(6, 0).RoomAudioSources[0];
         SetSound(true);
-        MessageKit.AddObserver(50001, OnSceneChange);
+        MessageKit.AddObserver(GameDelegate.kMessageLocationChanged, OnSceneChange);
 	}
 
     private void OnDestroy()
     {
-        MessageKit.RemoveObserver(50001, OnSceneChange);
+        MessageKit.RemoveObserver(GameDelegate.kMessageLocationChanged, OnSceneChange);
     }
 }

@@ -16,8 +16,8 @@ public class LocationGarbageDispatcher : MonoBehaviour {
     }
 
     /// <summary>
-    /// Runs on message 50001 after every room or depth change. It acts only when this location is
-    /// the current room at the current depth and no litter is out.
+    /// Runs on message GameDelegate.kMessageLocationChanged after every room or depth change. It
+    /// acts only when this location is the current room at the current depth and no litter is out.
     /// </summary>
     void OnLocationChanged() {
         if (CalviLioKit.Singleton<SceneController>.instance.GetActualRoom() == location && garbageInLocation == null) {
@@ -42,7 +42,7 @@ public class LocationGarbageDispatcher : MonoBehaviour {
     }
 
     void Start() {
-        CalviLioKit.MessageKit.AddObserver(50001, OnLocationChanged);
+        CalviLioKit.MessageKit.AddObserver(GameDelegate.kMessageLocationChanged, OnLocationChanged);
 
         // All litter starts hidden; it appears only through OnLocationChanged.
         for (int i = 0; i < garbageObjects.Length; i++) {
@@ -51,6 +51,6 @@ public class LocationGarbageDispatcher : MonoBehaviour {
     }
 
     void OnDestroy() {
-        CalviLioKit.MessageKit.RemoveObserver(50001, OnLocationChanged);
+        CalviLioKit.MessageKit.RemoveObserver(GameDelegate.kMessageLocationChanged, OnLocationChanged);
     }
 }

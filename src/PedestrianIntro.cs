@@ -168,13 +168,13 @@ public class PedestrianIntro : MonoBehaviour
 
     private void OnDestroy()
     {
-        MessageKit.RemoveObserver(50001, OnLocationChanged);
+        MessageKit.RemoveObserver(GameDelegate.kMessageLocationChanged, OnLocationChanged);
         GameManager.instance.gameStateChanged -= OnGameStateChanged;
     }
 
     private void Start()
     {
         GameManager.instance.gameStateChanged += OnGameStateChanged;
-        MessageKit.AddObserver(50001, OnLocationChanged);
+        MessageKit.AddObserver(GameDelegate.kMessageLocationChanged, OnLocationChanged);
     }
 }

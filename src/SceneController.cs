@@ -216,8 +216,8 @@ public class SceneController : CalviLioKit.Singleton<SceneController> {
             indoorRooms[actualRoom].OnRoomEntered();
         }
 
-        // 50001 signals a location change; LocationGarbageDispatcher rolls for litter on it.
-        CalviLioKit.MessageKit.Post(50001);
+        // Signals a location change; LocationGarbageDispatcher rolls for litter on it.
+        CalviLioKit.MessageKit.Post(GameDelegate.kMessageLocationChanged);
     }
 
     /// <summary>
@@ -303,7 +303,7 @@ public class SceneController : CalviLioKit.Singleton<SceneController> {
             CalviLioKit.Singleton<GameManager>.instance.SetGameState(GameState.Playing);
         }
 
-        CalviLioKit.MessageKit.Post(50002);
+        CalviLioKit.MessageKit.Post(GameDelegate.kMessageLocationFinishedTransition);
         // Cleared last; this unlocks ChangeRoom and ChangeDepth again.
         isChangingLocation = false;
     }

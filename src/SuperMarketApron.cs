@@ -10,7 +10,7 @@ public class SuperMarketApron : MonoBehaviour, IWearableEvents
     {
         // CharacterType is a bit set. Any adult bit qualifies, and other wearers leave the apron
         // where it is.
-        if (interactable.wearable.characterWhoWearsThis != null && (interactable.wearable.characterWhoWearsThis.CharacterType & (CharacterType.Adult_Male | CharacterType.Adult_Female)) > 0)
+        if (interactable.wearable.characterWhoWearsThis != null && (interactable.wearable.characterWhoWearsThis.CharacterType & CharacterType.Any_Adult) > 0)
         {
             apron.transform.SetParent (interactable.wearable.characterWhoWearsThis.characterLook.view);
             apron.transform.localPosition = Vector3.zero;
